@@ -1,0 +1,238 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// The script engine. Script commands are queued as events in five parallel lists (function name,
+/// actor object name, blocking, while-function, parameters; IOManager saves and loads them). Each
+/// frame the front of the queue is worked off: a non-blocking event is sent and removed, and the
+/// next one follows in the same frame; a blocking event is sent once and holds the queue until its
+/// actor calls stopBlocking(actor); a while-function is sent every frame until it calls
+/// stopBlocking. An event is sent by name to the actor GameObject with its parameter list.
+/// </summary>
+public class ScriptManager : MonoBehaviour
+{
+	public static ScriptManager _sm;
+
+	public List<string> scriptQueue = new List<string>();
+	public List<string> scriptActor = new List<string>();
+	public List<bool> scriptBlocking = new List<bool>();
+	public List<bool> scriptWhileFunction = new List<bool>();
+	public List<List<string>> scriptParams = new List<List<string>>();
+
+	public bool _insideCutscene;
+	/// <summary>
+	/// True while the player's own blocking walk holds the queue outside a cutscene: a click may
+	/// cancel it (Cursor calls CancelScripts).
+	/// </summary>
+	public bool _halfBlocking;
+	/// <summary>
+	/// True in a frame where the player clicked while a script runs: the running line or wait ends.
+	/// </summary>
+	public bool _skip;
+	/// <summary>
+	/// Set to release the blocking event at the front by hand (MainScript's debug key).
+	/// </summary>
+	public bool _functionReady;
+	// True while a per-frame function runs (a while-function, repeatedly_execute_always): the events
+	// it adds act at once instead of queueing behind it.
+	private bool _immediate;
+	private bool _started;
+	private bool _frontSent;
+	private List<string> _sentIn;
+	private int _released;
+
+	public void DirtyStart()
+	{
+		_sm = this;
+		_started = true;
+		_frontSent = false;
+		_insideCutscene = false;
+		_halfBlocking = false;
+		_skip = false;
+	}
+
+	public void addScriptEvent(string function, string actor, List<string> prams)
+	{
+		addScriptEvent(function, actor, prams, false);
+	}
+
+	public void addScriptEvent(string function, string actor, List<string> prams, bool blocking)
+	{
+		add(function, actor, prams, blocking, false);
+	}
+
+	/// <summary>
+	/// A blocking event sent every frame until the actor calls stopBlocking(actor).
+	/// </summary>
+	public void addScriptEventWhileFunction(string function, string actor, List<string> prams)
+	{
+		add(function, actor, prams, true, true);
+	}
+
+	private void add(string function, string actor, List<string> prams, bool blocking, bool whileFunction)
+	{
+		if (_immediate && !whileFunction)
+		{
+			if (blocking)
+				Debug.LogError("Blocking " + function + " of " + actor + " in a per-frame function: ignored");
+			else
+				send(function, actor, prams != null ? prams : new List<string>());
+			return;
+		}
+		scriptQueue.Add(function);
+		scriptActor.Add(actor);
+		scriptBlocking.Add(blocking);
+		scriptWhileFunction.Add(whileFunction);
+		scriptParams.Add(prams != null ? prams : new List<string>());
+	}
+
+	/// <summary>
+	/// Releases the blocking event at the front of the queue when it belongs to this actor.
+	/// </summary>
+	public void stopBlocking(string actor)
+	{
+		if (frontSent() && scriptBlocking[0] && scriptActor[0] == actor)
+			removeFront();
+	}
+
+	/// <summary>
+	/// Whether the front event was already sent (lists replaced by a loaded game start unsent).
+	/// </summary>
+	private bool frontSent()
+	{
+		return _frontSent && _sentIn == scriptQueue && scriptQueue.Count > 0;
+	}
+
+	private void removeFront()
+	{
+		scriptQueue.RemoveAt(0);
+		scriptActor.RemoveAt(0);
+		scriptBlocking.RemoveAt(0);
+		scriptWhileFunction.RemoveAt(0);
+		scriptParams.RemoveAt(0);
+		_frontSent = false;
+		_halfBlocking = false;
+		_released++;
+	}
+
+	/// <summary>
+	/// Drops every queued event. A running wait stays at the front: MainScript ends it itself and
+	/// then releases the front event.
+	/// </summary>
+	public void EmptyScripts()
+	{
+		int keep = frontSent() && scriptQueue[0] == "Wait" ? 1 : 0;
+		int n = scriptQueue.Count - keep;
+		scriptQueue.RemoveRange(keep, n);
+		scriptActor.RemoveRange(keep, n);
+		scriptBlocking.RemoveRange(keep, n);
+		scriptWhileFunction.RemoveRange(keep, n);
+		scriptParams.RemoveRange(keep, n);
+		_frontSent = keep == 1;
+		_halfBlocking = false;
+	}
+
+	/// <summary>
+	/// A click during the player's half-blocking walk: the walk stops and the rest of that script
+	/// is dropped.
+	/// </summary>
+	public void CancelScripts()
+	{
+		if (GBV.cEgo != null)
+			GBV.cEgo.StopMoving();
+		EmptyScripts();
+	}
+
+	/// <summary>
+	/// Runs the queue for this frame, then the current room's repeatedly_execute_always (every
+	/// frame) and room_RepExec (when no script runs). Returns true, the full room update to run,
+	/// once the engine is started.
+	/// </summary>
+	public bool UpdateScriptManager()
+	{
+		if (!_started)
+			return false;
+		_skip = scriptQueue.Count > 0 && (Input.GetButtonDown("Mouse0") || Input.GetButtonDown("Mouse1"));
+		if (_functionReady)
+		{
+			_functionReady = false;
+			if (scriptQueue.Count > 0 && scriptBlocking[0])
+				removeFront();
+		}
+		while (scriptQueue.Count > 0)
+		{
+			string function = scriptQueue[0];
+			string actor = scriptActor[0];
+			List<string> prams = scriptParams[0];
+			if (!scriptBlocking[0])
+			{
+				removeFront();
+				send(function, actor, prams);
+				continue;
+			}
+			if (frontSent() && !scriptWhileFunction[0])
+				break;
+			int released = _released;
+			bool whileFunction = scriptWhileFunction[0];
+			_frontSent = true;
+			_sentIn = scriptQueue;
+			_halfBlocking = function == "Walk" && !_insideCutscene && GBV.cEgo != null && actor == GBV.cEgo.name;
+			bool found = whileFunction ? sendImmediate(function, actor, prams) : send(function, actor, prams);
+			// A blocking event whose actor is gone would hold the queue for ever.
+			if (!found && released == _released)
+				removeFront();
+			if (released == _released)
+				break;
+		}
+		MainScript.instance._cursorTimerEnabled = scriptQueue.Count > 0 && scriptBlocking[0];
+		runRoomScripts();
+		return true;
+	}
+
+	private bool send(string function, string actor, List<string> prams)
+	{
+		GameObject go = GameObject.Find(actor);
+		if (go == null)
+		{
+			Debug.LogError("Script event " + function + ": no object " + actor);
+			return false;
+		}
+		go.SendMessage(function, prams);
+		return true;
+	}
+
+	private bool sendImmediate(string function, string actor, List<string> prams)
+	{
+		_immediate = true;
+		try
+		{
+			return send(function, actor, prams);
+		}
+		finally
+		{
+			_immediate = false;
+		}
+	}
+
+	/// <summary>
+	/// repeatedly_execute_always runs every frame and acts at once; room_RepExec runs only while no
+	/// script runs, and what it does is queued as usual.
+	/// </summary>
+	private void runRoomScripts()
+	{
+		if (GBV._GBV == null || GBV._GBV._rm == null || GBV._GBV._rm._activeroom == null)
+			return;
+		GameObject room = GBV._GBV._rm.getCurrentRoom().gameObject;
+		_immediate = true;
+		try
+		{
+			room.SendMessage("repeatedly_execute_always", SendMessageOptions.DontRequireReceiver);
+		}
+		finally
+		{
+			_immediate = false;
+		}
+		if (scriptQueue.Count == 0)
+			room.SendMessage("room_RepExec", SendMessageOptions.DontRequireReceiver);
+	}
+}

@@ -1,0 +1,16 @@
+// Stands in for the Prime31 plug-in's GoogleIAB: records each request and answers unpaid (never reports a purchase).
+using System.Collections.Generic;
+
+public static class GoogleIAB
+{
+	/// <summary>What was asked, in order (e.g. "purchaseProduct unlock_full_version").</summary>
+	public static readonly List<string> requests = new List<string>();
+
+	public static void init(string publicKey) { requests.Add("init"); }
+
+	public static void setAutoVerifySignatures(bool shouldVerify) { requests.Add("setAutoVerifySignatures " + shouldVerify); }
+
+	public static void queryInventory(string[] skus) { requests.Add("queryInventory " + string.Join(",", skus)); }
+
+	public static void purchaseProduct(string sku, string developerPayload = "") { requests.Add("purchaseProduct " + sku); }
+}

@@ -1,0 +1,9 @@
+// Stands in for the Unity engine's AudioListener; hears nothing.
+namespace UnityEngine
+{
+	public class AudioListener : Behaviour
+	{
+		public static float volume = 1f;
+		public static bool pause;
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the Unity engine's MeshRenderer; draws nothing.
+namespace UnityEngine
+{
+	public class MeshRenderer : Renderer
+	{
+	}
+}

@@ -1,0 +1,37 @@
+// Stands in for the Unity engine's Physics: ray casts against box colliders; draws nothing.
+namespace UnityEngine
+{
+	public static class Physics
+	{
+		public const int DefaultRaycastLayers = ~4;
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+		{
+			return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers);
+		}
+
+		/// <summary>The nearest enabled collider of an active object in the layer mask, within the distance.</summary>
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			float best = float.PositiveInfinity;
+			foreach (Object o in Object.FindSceneObjectsOfType(typeof(Collider)))
+			{
+				Collider c = o as Collider;
+				if (c == null || !c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0)
+					continue;
+				float t = c.Intersect(ray);
+				if (t < 0f || t > distance || t >= best)
+					continue;
+				best = t;
+				hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(t), distance = t };
+			}
+			return hitInfo.collider != null;
+		}
+	}
+}

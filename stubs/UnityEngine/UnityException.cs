@@ -1,0 +1,11 @@
+// Stands in for the Unity engine's UnityException; draws nothing.
+using System;
+
+namespace UnityEngine
+{
+	public class UnityException : Exception
+	{
+		public UnityException() { }
+		public UnityException(string message) : base(message) { }
+	}
+}
