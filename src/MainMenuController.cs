@@ -339,6 +339,9 @@ public class MainMenuController : MonoBehaviour
             GoogleIAB.setAutoVerifySignatures(true);
             string[] skus = new string[] { "unlock_full_version" };
             GoogleIAB.queryInventory(skus);
+            GoogleIABManager.purchaseSucceededEvent = () => MainScript.instance.FullVersionUnlocked();
+            GoogleIABManager.purchaseCancelledEvent = () => MainScript.instance.FullVersionCancelled();
+            GoogleIABManager.purchaseFailedEvent = () => MainScript.instance.FullVersionFailed();
         }
     }
 

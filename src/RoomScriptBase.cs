@@ -271,19 +271,27 @@ public class RoomScriptBase : MonoBehaviour
 		ScriptManager._sm._insideCutscene = false;
 	}
 
-	/// <summary>
-	/// GUIs 0 (command line and verbs) and 1 (inventory) are shown and hidden together by Gui.
-	/// </summary>
-	private void GUIOn(List<string> prams)
-	{
-		if (!GBV._GBV._gui.guiEnabled)
-			GBV._GBV._gui.EnableGui();
-	}
+	private void GUIOn(List<string> prams) { showAdventureGui(true); }
+	private void GUIOff(List<string> prams) { showAdventureGui(false); }
 
-	private void GUIOff(List<string> prams)
+	/// <summary>
+	/// GUIs 0 (the command line) and 1 (verbs and inventory) make up the adventure GUI panel, which
+	/// the scripts switch together. Only the panel is shown or hidden: unlike Gui.DisableGui (AGS's
+	/// DisableInterface) the cursor and clicks on the room stay. Open dialog options are left alone.
+	/// </summary>
+	private static void showAdventureGui(bool show)
 	{
-		if (GBV._GBV._gui.guiEnabled)
-			GBV._GBV._gui.DisableGui();
+		Gui gui = GBV._GBV._gui;
+		if (!gui.showingAdventureGUI)
+			return;
+		gui._console.showHide(show);
+		gui.GetComponentInChildren<Inventory>().showHide(show);
+		Transform guibase = gui.transform.FindChild("sprite_guibase");
+		if (guibase != null)
+			guibase.gameObject.SetActive(show);
+		gui._fontUI.SetActive(true);
+		gui._fontUI.GetComponent<exSpriteFont>().enabled = show;
+		gui.commandBackGround.enabled = show;
 	}
 
 	/// <summary>

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 /// <summary>
 /// The script engine. Script commands are queued as events in five parallel lists (function name,
 /// actor object name, blocking, while-function, parameters; IOManager saves and loads them). Each
-/// frame the front of the queue is worked off: a non-blocking event is sent and removed, and the
-/// next one follows in the same frame; a blocking event is sent once and holds the queue until its
-/// actor calls stopBlocking(actor); a while-function is sent every frame until it calls
-/// stopBlocking. An event is sent by name to the actor GameObject with its parameter list.
+/// frame the front event is worked: a non-blocking event is sent and removed; a blocking event is
+/// sent once and holds the queue until its actor calls stopBlocking(actor); a while-function is
+/// sent every frame until it calls stopBlocking. An event is sent by name to the actor GameObject
+/// with its parameter list.
 /// </summary>
 public class ScriptManager : MonoBehaviour
 {
@@ -33,13 +33,19 @@ public class ScriptManager : MonoBehaviour
 	/// Set to release the blocking event at the front by hand (MainScript's debug key).
 	/// </summary>
 	public bool _functionReady;
-	// True while a per-frame function runs (a while-function, repeatedly_execute_always): the events
-	// it adds act at once instead of queueing behind it.
-	private bool _immediate;
+	/// <summary>
+	/// True while a per-frame function runs (a while-function, or the room's
+	/// repeatedly_execute_always): the events it adds act at once instead of queueing behind it.
+	/// </summary>
+	public bool _insideWhileFunction;
+
+	// While an event is sent, where the events it adds go: right after it, in order, so that a
+	// script function run by an event (a dialog's StartD, a helper's executor) goes on at once.
+	// -1: at the end of the queue.
+	private int _insertAt = -1;
 	private bool _started;
 	private bool _frontSent;
 	private List<string> _sentIn;
-	private int _released;
 
 	public void DirtyStart()
 	{
@@ -71,7 +77,7 @@ public class ScriptManager : MonoBehaviour
 
 	private void add(string function, string actor, List<string> prams, bool blocking, bool whileFunction)
 	{
-		if (_immediate && !whileFunction)
+		if (_insideWhileFunction && !whileFunction)
 		{
 			if (blocking)
 				Debug.LogError("Blocking " + function + " of " + actor + " in a per-frame function: ignored");
@@ -79,11 +85,12 @@ public class ScriptManager : MonoBehaviour
 				send(function, actor, prams != null ? prams : new List<string>());
 			return;
 		}
-		scriptQueue.Add(function);
-		scriptActor.Add(actor);
-		scriptBlocking.Add(blocking);
-		scriptWhileFunction.Add(whileFunction);
-		scriptParams.Add(prams != null ? prams : new List<string>());
+		int at = _insertAt >= 0 ? Mathf.Min(_insertAt++, scriptQueue.Count) : scriptQueue.Count;
+		scriptQueue.Insert(at, function);
+		scriptActor.Insert(at, actor);
+		scriptBlocking.Insert(at, blocking);
+		scriptWhileFunction.Insert(at, whileFunction);
+		scriptParams.Insert(at, prams != null ? prams : new List<string>());
 	}
 
 	/// <summary>
@@ -110,9 +117,10 @@ public class ScriptManager : MonoBehaviour
 		scriptBlocking.RemoveAt(0);
 		scriptWhileFunction.RemoveAt(0);
 		scriptParams.RemoveAt(0);
+		if (_insertAt > 0)
+			_insertAt--;
 		_frontSent = false;
 		_halfBlocking = false;
-		_released++;
 	}
 
 	/// <summary>
@@ -144,9 +152,9 @@ public class ScriptManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs the queue for this frame, then the current room's repeatedly_execute_always (every
-	/// frame) and room_RepExec (when no script runs). Returns true, the full room update to run,
-	/// once the engine is started.
+	/// Works the queue for this frame, then runs the current room's repeatedly_execute_always
+	/// (every frame) and room_RepExec (when no script runs). Returns true, the full room update to
+	/// run, once the engine is started.
 	/// </summary>
 	public bool UpdateScriptManager()
 	{
@@ -159,34 +167,49 @@ public class ScriptManager : MonoBehaviour
 			if (scriptQueue.Count > 0 && scriptBlocking[0])
 				removeFront();
 		}
-		while (scriptQueue.Count > 0)
-		{
-			string function = scriptQueue[0];
-			string actor = scriptActor[0];
-			List<string> prams = scriptParams[0];
-			if (!scriptBlocking[0])
-			{
-				removeFront();
-				send(function, actor, prams);
-				continue;
-			}
-			if (frontSent() && !scriptWhileFunction[0])
-				break;
-			int released = _released;
-			bool whileFunction = scriptWhileFunction[0];
-			_frontSent = true;
-			_sentIn = scriptQueue;
-			_halfBlocking = function == "Walk" && !_insideCutscene && GBV.cEgo != null && actor == GBV.cEgo.name;
-			bool found = whileFunction ? sendImmediate(function, actor, prams) : send(function, actor, prams);
-			// A blocking event whose actor is gone would hold the queue for ever.
-			if (!found && released == _released)
-				removeFront();
-			if (released == _released)
-				break;
-		}
-		MainScript.instance._cursorTimerEnabled = scriptQueue.Count > 0 && scriptBlocking[0];
+		if (scriptQueue.Count > 0)
+			step();
+		updateCursorTimer();
 		runRoomScripts();
 		return true;
+	}
+
+	/// <summary>
+	/// A script that runs longer than MainScript's cursor time (1 s) hides the cursor until it
+	/// ends (Cursor reads _cursorTimerEnabled).
+	/// </summary>
+	private void updateCursorTimer()
+	{
+		MainScript ms = MainScript.instance;
+		ms._cursorTimer = scriptQueue.Count > 0 ? ms._cursorTimer + 1 : 0;
+		ms._cursorTimerEnabled = ms._cursorTimer >= ms._cursorTimerCount;
+	}
+
+	/// <summary>
+	/// One event a frame: a non-blocking one is sent and removed; a blocking one is sent once and
+	/// then holds the queue until stopBlocking; a while-function is sent every frame.
+	/// </summary>
+	private void step()
+	{
+		string function = scriptQueue[0];
+		string actor = scriptActor[0];
+		List<string> prams = scriptParams[0];
+		if (!scriptBlocking[0])
+		{
+			removeFront();
+			dispatch(function, actor, prams, 0);
+			return;
+		}
+		bool whileFunction = scriptWhileFunction[0];
+		if (frontSent() && !whileFunction)
+			return;
+		_frontSent = true;
+		_sentIn = scriptQueue;
+		_halfBlocking = function == "Walk" && !_insideCutscene && GBV.cEgo != null && actor == GBV.cEgo.name;
+		bool found = whileFunction ? sendImmediate(function, actor, prams) : dispatch(function, actor, prams, 1);
+		// A blocking event whose actor is gone would hold the queue for ever.
+		if (!found)
+			removeFront();
 	}
 
 	private bool send(string function, string actor, List<string> prams)
@@ -201,16 +224,29 @@ public class ScriptManager : MonoBehaviour
 		return true;
 	}
 
-	private bool sendImmediate(string function, string actor, List<string> prams)
+	private bool dispatch(string function, string actor, List<string> prams, int insertAt)
 	{
-		_immediate = true;
+		_insertAt = insertAt;
 		try
 		{
 			return send(function, actor, prams);
 		}
 		finally
 		{
-			_immediate = false;
+			_insertAt = -1;
+		}
+	}
+
+	private bool sendImmediate(string function, string actor, List<string> prams)
+	{
+		_insideWhileFunction = true;
+		try
+		{
+			return send(function, actor, prams);
+		}
+		finally
+		{
+			_insideWhileFunction = false;
 		}
 	}
 
@@ -223,14 +259,14 @@ public class ScriptManager : MonoBehaviour
 		if (GBV._GBV == null || GBV._GBV._rm == null || GBV._GBV._rm._activeroom == null)
 			return;
 		GameObject room = GBV._GBV._rm.getCurrentRoom().gameObject;
-		_immediate = true;
+		_insideWhileFunction = true;
 		try
 		{
 			room.SendMessage("repeatedly_execute_always", SendMessageOptions.DontRequireReceiver);
 		}
 		finally
 		{
-			_immediate = false;
+			_insideWhileFunction = false;
 		}
 		if (scriptQueue.Count == 0)
 			room.SendMessage("room_RepExec", SendMessageOptions.DontRequireReceiver);

@@ -1,4 +1,5 @@
-// Stands in for the Prime31 plug-in's GoogleIAB: records each request and answers unpaid (never reports a purchase).
+// Stands in for the Prime31 plug-in's GoogleIAB: records each request and answers a purchase as cancelled (unpaid); only a test may make it answer bought.
+using System;
 using System.Collections.Generic;
 
 public static class GoogleIAB
@@ -12,5 +13,14 @@ public static class GoogleIAB
 
 	public static void queryInventory(string[] skus) { requests.Add("queryInventory " + string.Join(",", skus)); }
 
-	public static void purchaseProduct(string sku, string developerPayload = "") { requests.Add("purchaseProduct " + sku); }
+	/// <summary>Only a test's own call sets this; every other purchase is answered as cancelled.</summary>
+	internal static bool answerBought;
+
+	public static void purchaseProduct(string sku, string developerPayload = "")
+	{
+		requests.Add("purchaseProduct " + sku);
+		Action answer = answerBought ? GoogleIABManager.purchaseSucceededEvent : GoogleIABManager.purchaseCancelledEvent;
+		if (answer != null)
+			answer();
+	}
 }
