@@ -92,21 +92,12 @@ public class Character : BaseObjectClass
 	#endregion
 
 	#region script commands (queued)
-	/// <summary>
-	/// Inside a while-function the command acts at once (and never blocks) instead of queueing
-	/// behind it, as ScriptManager's script helpers do.
-	/// </summary>
-	private static bool actNow { get { return ScriptManager._sm._insideWhileFunction; } }
-
 	private void queue(string function, bool blocking, params object[] args)
 	{
 		List<string> prams = new List<string>();
 		foreach (object a in args)
 			prams.Add(System.Convert.ToString(a, inv));
-		if (actNow)
-			gameObject.SendMessage(function, prams);
-		else
-			ScriptManager._sm.addScriptEvent(function, name, prams, blocking);
+		ScriptManager._sm.addScriptEvent(function, name, prams, blocking);
 	}
 
 	private static int I(List<string> p, int i) { return int.Parse(p[i], inv); }
@@ -134,17 +125,17 @@ public class Character : BaseObjectClass
 	public void Walk(int x, int y, int block) { Walk(x, y, block, RoomScriptBase.eWalkableAreas); }
 	public void Walk(int x, int y, int block, int walkWhere)
 	{
-		bool blocking = block == RoomScriptBase.eBlock && !actNow;
+		bool blocking = block == RoomScriptBase.eBlock;
 		queue("Walk", blocking, x, y, blocking, walkWhere == RoomScriptBase.eAnywhere);
 	}
 
 	public void Animate(int loop, int delay, int repeat, int block)
 	{
-		bool blocking = block == RoomScriptBase.eBlock && !actNow;
+		bool blocking = block == RoomScriptBase.eBlock;
 		queue("Animate", blocking, loop, delay, repeat == RoomScriptBase.eRepeat, blocking);
 	}
 
-	public void Say(string text) { queue(actNow ? "SayBackground" : "Say", true, text); }
+	public void Say(string text) { queue("Say", true, text); }
 	public void SayBackground(string text) { queue("SayBackground", false, text); }
 	public void SayBg(string text) { SayBackground(text); }
 	public void LockView(int view) { queue("LockView", false, view); }
