@@ -31,6 +31,9 @@ public class GameHost
 		MainMenuController.instance = null;
 		IOManager.instance = null;
 		Audio.instance = null;
+		// So does the game's: no game yet, and the room a fresh process starts with.
+		MainScript.instance = null;
+		RoomManager.ActiveRoom = 1;
 		BuildScene();
 	}
 
@@ -117,10 +120,18 @@ public class GameHost
 				Move(rest);
 				Press("Mouse1");
 				break;
+			case "wheel":
+				// The mouse wheel turned by N (positive up) for one frame.
+				Input.SetAxis("Wheel", float.Parse(rest, CultureInfo.InvariantCulture));
+				Frames(1);
+				break;
 			case "key":
 				Key(rest);
 				break;
 			case "type":
+				// The game reads the text while the keyboard is open, then sees it done.
+				TouchScreenKeyboard.Type(rest, false);
+				Frames(1);
 				TouchScreenKeyboard.Type(rest);
 				Frames(1);
 				break;

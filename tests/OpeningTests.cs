@@ -23,7 +23,7 @@ public class OpeningTests
 	/// <summary>Runs frames until the room is active; fails after the given number of frames.</summary>
 	internal static void RunUntilRoom(GameHost host, int room, int frames, Action eachFrame = null)
 	{
-		for (int i = 0; i < frames && !(RoomManager.ActiveRoom == room && MainScript.instance._rm.getCurrentRoom().Number == room); i++)
+		for (int i = 0; i < frames && !(MainScript.instance && MainScript.instance._rm && MainScript.instance._rm._activeroom && MainScript.instance._rm.getCurrentRoom().Number == room); i++)
 		{
 			host.Run("wait 1");
 			if (eachFrame != null)
