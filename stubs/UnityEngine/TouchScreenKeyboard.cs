@@ -18,12 +18,15 @@ namespace UnityEngine
 			return current;
 		}
 
-		/// <summary>Host hook (not Unity API): the open keyboard gets this text and is done.</summary>
-		public static void Type(string text)
+		/// <summary>Host hook (not Unity API): the open keyboard gets this text and is done (with
+		/// finish false it only shows the text, as while typing).</summary>
+		public static void Type(string text, bool finish = true)
 		{
 			if (current == null)
 				return;
 			current.text = text;
+			if (!finish)
+				return;
 			current.done = true;
 			current.active = false;
 		}
