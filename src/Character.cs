@@ -262,7 +262,10 @@ public class Character : BaseObjectClass
 			posY = I(p, 2);
 		}
 		int room = I(p, 0);
-		PreviousRoom = _currentRoomID;
+		// Entering the room he is already in (the start of play puts Ego into the room a game was
+		// saved in) keeps the room he came from.
+		if (room != _currentRoomID)
+			PreviousRoom = _currentRoomID;
 		_currentRoomID = room;
 		stopWalking();
 		if (this == GBV.cEgo)
