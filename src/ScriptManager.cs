@@ -216,12 +216,29 @@ public class ScriptManager : MonoBehaviour
 	{
 		GameObject go = GameObject.Find(actor);
 		if (go == null)
+			go = inCloseUp(actor);
+		if (go == null)
 		{
 			Debug.LogError("Script event " + function + ": no object " + actor);
 			return false;
 		}
 		go.SendMessage(function, prams);
 		return true;
+	}
+
+	/// <summary>
+	/// GameObject.Find skips inactive objects, and MainScript hides the close-up (room 22) right
+	/// after its room_Leave queued the events that hide its objects: those actors are looked up in it.
+	/// </summary>
+	private static GameObject inCloseUp(string actor)
+	{
+		GameObject closeUp = GBV._GBV != null && GBV._GBV._rm != null ? GBV._GBV._rm._inventoryCloseUp : null;
+		if (closeUp == null)
+			return null;
+		foreach (Transform t in closeUp.GetComponentsInChildren<Transform>(true))
+			if (t.gameObject.name == actor)
+				return t.gameObject;
+		return null;
 	}
 
 	private bool dispatch(string function, string actor, List<string> prams, int insertAt)
