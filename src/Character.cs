@@ -94,10 +94,7 @@ public class Character : BaseObjectClass
 	#region script commands (queued)
 	private void queue(string function, bool blocking, params object[] args)
 	{
-		List<string> prams = new List<string>();
-		foreach (object a in args)
-			prams.Add(System.Convert.ToString(a, inv));
-		ScriptManager._sm.addScriptEvent(function, name, prams, blocking);
+		ScriptManager._sm.queue(function, name, blocking, args);
 	}
 
 	private static int I(List<string> p, int i) { return int.Parse(p[i], inv); }

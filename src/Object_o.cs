@@ -138,14 +138,7 @@ public class Object_o : BaseObjectClass
 	#region script commands (queued)
 	private void queue(string function, bool blocking, params object[] args)
 	{
-		List<string> prams = new List<string>();
-		foreach (object a in args)
-			prams.Add(System.Convert.ToString(a, inv));
-		// Called from a running while-function, a non-blocking command acts at once.
-		if (ScriptManager._sm._insideWhileFunction && !blocking)
-			SendMessage(function, prams);
-		else
-			ScriptManager._sm.addScriptEvent(function, name, prams, blocking);
+		ScriptManager._sm.queue(function, name, blocking, args);
 	}
 
 	private static int I(List<string> p, int i) { return int.Parse(p[i], inv); }

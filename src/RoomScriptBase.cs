@@ -182,10 +182,7 @@ public class RoomScriptBase : MonoBehaviour
 	#region script helpers (queued)
 	private void queue(string function, params object[] args)
 	{
-		List<string> prams = new List<string>();
-		foreach (object a in args)
-			prams.Add(System.Convert.ToString(a, inv));
-		ScriptManager._sm.addScriptEvent(function, name, prams);
+		ScriptManager._sm.queue(function, name, false, args);
 	}
 
 	/// <summary>
@@ -193,9 +190,7 @@ public class RoomScriptBase : MonoBehaviour
 	/// </summary>
 	public void Wait(int ticks)
 	{
-		List<string> prams = new List<string>();
-		prams.Add(ticks.ToString(inv));
-		ScriptManager._sm.addScriptEvent("Wait", name, prams, true);
+		ScriptManager._sm.queue("Wait", name, true, ticks);
 	}
 
 	public void StartCutscene() { queue("StartCutscene"); }

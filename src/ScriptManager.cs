@@ -68,6 +68,17 @@ public class ScriptManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Queues an actor's script command, its arguments written as invariant strings.
+	/// </summary>
+	public void queue(string function, string actor, bool blocking, params object[] args)
+	{
+		List<string> prams = new List<string>();
+		foreach (object a in args)
+			prams.Add(System.Convert.ToString(a, System.Globalization.CultureInfo.InvariantCulture));
+		addScriptEvent(function, actor, prams, blocking);
+	}
+
+	/// <summary>
 	/// A blocking event sent every frame until the actor calls stopBlocking(actor).
 	/// </summary>
 	public void addScriptEventWhileFunction(string function, string actor, List<string> prams)
