@@ -19,17 +19,8 @@ namespace UnityEngine
 			set { _persistentDataPath = value; }
 		}
 
-		/// <summary>As persistentDataPath.</summary>
-		public static string dataPath
-		{
-			get { return _dataPath = Made(_dataPath); }
-			set { _dataPath = value; }
-		}
-
-		public static bool isMobilePlatform
-		{
-			get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
-		}
+		/// <summary>The default of persistentDataPath.</summary>
+		public static string dataPath { get { return _dataPath = Made(_dataPath); } }
 
 		/// <summary>Asks the host to end its loop.</summary>
 		public static void Quit() { Player.QuitRequested = true; }

@@ -6,8 +6,8 @@ namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		/// <summary>Seconds (settable here, unlike Unity, for the host and tests).</summary>
-		public float length { get; set; }
+		/// <summary>Seconds.</summary>
+		public float length { get; private set; }
 
 		/// <summary>The length comes from the header: the data chunk's size over the fmt chunk's bytes per second.</summary>
 		internal static AudioClip FromWav(byte[] wav)

@@ -14,7 +14,6 @@ namespace UnityEngine
 		private bool _timeSet;		// time was assigned since the last start: Stop keeps it
 
 		public bool loop;
-		public float pitch = 1f;
 
 		/// <summary>Setting another clip stops the source and rewinds it.</summary>
 		public AudioClip clip
@@ -71,7 +70,7 @@ namespace UnityEngine
 			}
 		}
 
-		private float Elapsed() { return _startAt + (Time.time - _startTime) * pitch; }
+		private float Elapsed() { return _startAt + Time.time - _startTime; }
 
 		/// <summary>Plays the clip from the current position (after Pause: where it stopped).</summary>
 		public void Play()

@@ -3,14 +3,10 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		private float _aspect = -1f;
-
 		public bool orthographic = true;
 		/// <summary>Half the view height in world units: 100 shows the game's 320x200 world on a 16:10 screen.</summary>
 		public float orthographicSize = 100f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public float depth;
 		/// <summary>Viewport on the screen, normalized (0..1).</summary>
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
@@ -37,23 +33,17 @@ namespace UnityEngine
 		public Rect pixelRect
 		{
 			get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
-			set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
 		}
 
-		/// <summary>Width over height of the viewport, unless set.</summary>
+		/// <summary>Width over height of the viewport.</summary>
 		public float aspect
 		{
 			get
 			{
-				if (_aspect > 0f)
-					return _aspect;
 				Rect r = pixelRect;
 				return r.height > 0f ? r.width / r.height : 1f;
 			}
-			set { _aspect = value; }
 		}
-
-		public void ResetAspect() { _aspect = -1f; }
 
 		/// <summary>Screen pixels (origin bottom-left; z = distance from the camera) to world.</summary>
 		public Vector3 ScreenToWorldPoint(Vector3 position)

@@ -6,6 +6,5 @@ namespace UnityEngine
 		public static Event current = new Event();
 
 		public EventType type = EventType.Repaint;
-		public Vector2 mousePosition;
 	}
 }

@@ -1,17 +1,9 @@
-// Stands in for the Unity engine's EventType (Unity's values); draws nothing.
+// Stands in for the Unity engine's EventType (Unity's values, a subset); draws nothing.
 namespace UnityEngine
 {
 	public enum EventType
 	{
-		MouseDown = 0,
-		MouseUp = 1,
-		MouseMove = 2,
-		MouseDrag = 3,
-		KeyDown = 4,
-		KeyUp = 5,
-		ScrollWheel = 6,
 		Repaint = 7,
-		Layout = 8,
-		Used = 12
+		Layout = 8
 	}
 }

@@ -12,9 +12,8 @@ namespace UnityEngine
 		public static Color color = Color.white;
 		public static GUISkin skin;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
-		public static int depth;
 
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode = ScaleMode.StretchToFill, bool alphaBlend = true, float imageAspect = 0f)
+		public static void DrawTexture(Rect position, Texture image)
 		{
 			if (image != null)
 				Add("texture " + image.name, position, null);
@@ -28,16 +27,6 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) { Add("label", position, text); }
 
 		public static void Box(Rect position, string text) { Add("box", position, text); }
-
-		/// <summary>Back to the start state (Player.Reset calls it).</summary>
-		internal static void Reset()
-		{
-			areas.Clear();
-			color = Color.white;
-			matrix = Matrix4x4.identity;
-			skin = null;
-			depth = 0;
-		}
 
 		// GUI draws only in the Repaint event.
 		private static void Add(string what, Rect r, string text)

@@ -8,9 +8,6 @@ namespace UnityEngine
 		private static readonly HashSet<string> held = new HashSet<string>();
 		private static readonly HashSet<string> pressed = new HashSet<string>();
 		private static readonly HashSet<string> released = new HashSet<string>();
-		private static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
-		private static readonly HashSet<KeyCode> keysPressed = new HashSet<KeyCode>();
-		private static readonly HashSet<KeyCode> keysReleased = new HashSet<KeyCode>();
 		private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		/// <summary>Screen pixels, origin bottom-left.</summary>
@@ -21,12 +18,8 @@ namespace UnityEngine
 		public static bool GetButtonUp(string buttonName) { return released.Contains(buttonName); }
 
 		public static bool GetMouseButton(int button) { return GetButton("Mouse" + button); }
-		public static bool GetMouseButtonDown(int button) { return GetButtonDown("Mouse" + button); }
-		public static bool GetMouseButtonUp(int button) { return GetButtonUp("Mouse" + button); }
 
-		public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keysPressed.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return keysReleased.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return GetButtonDown(key.ToString()); }
 
 		public static float GetAxis(string axisName)
 		{
@@ -47,13 +40,8 @@ namespace UnityEngine
 				released.Add(name);
 		}
 
-		public static void SetKey(KeyCode key, bool down)
-		{
-			if (down && keysHeld.Add(key))
-				keysPressed.Add(key);
-			else if (!down && keysHeld.Remove(key))
-				keysReleased.Add(key);
-		}
+		/// <summary>A key is held, pressed and released as the button of its name.</summary>
+		public static void SetKey(KeyCode key, bool down) { SetButton(key.ToString(), down); }
 
 		public static void SetAxis(string name, float value) { axes[name] = value; }
 
@@ -62,8 +50,6 @@ namespace UnityEngine
 		{
 			pressed.Clear();
 			released.Clear();
-			keysPressed.Clear();
-			keysReleased.Clear();
 			axes.Remove("Wheel");
 		}
 
@@ -72,7 +58,6 @@ namespace UnityEngine
 		{
 			EndFrame();
 			held.Clear();
-			keysHeld.Clear();
 			axes.Clear();
 			mousePosition = Vector3.zero;
 		}

@@ -5,48 +5,22 @@ namespace UnityEngine
 {
 	public class Material : Object
 	{
-		private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-		private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		private readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+		private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
 		public Texture mainTexture;
+		public Color color = Color.white;
 
 		internal Material() { }
 
 		public Material(Material source)
 		{
 			mainTexture = source.mainTexture;
-			floats = new Dictionary<string, float>(source.floats);
-			colors = new Dictionary<string, Color>(source.colors);
-			offsets = new Dictionary<string, Vector2>(source.offsets);
+			color = source.color;
+			values = new Dictionary<string, object>(source.values);
 		}
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public void SetFloat(string propertyName, float value) { values[propertyName] = value; }
 
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-
-		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-
-		public float GetFloat(string propertyName)
-		{
-			float v;
-			return floats.TryGetValue(propertyName, out v) ? v : 0f;
-		}
-
-		public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
-
-		public Color GetColor(string propertyName)
-		{
-			Color c;
-			return colors.TryGetValue(propertyName, out c) ? c : Color.white;
-		}
-
-		public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
-
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 v;
-			return offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
-		}
+		public void SetTextureOffset(string propertyName, Vector2 offset) { values[propertyName] = offset; }
 	}
 }

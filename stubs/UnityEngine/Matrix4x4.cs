@@ -1,4 +1,4 @@
-// Stands in for the Unity engine's Matrix4x4 (plain value type; draws nothing).
+// Stands in for the Unity engine's Matrix4x4 (plain value type, the top three rows: all that MultiplyPoint3x4 reads; draws nothing).
 namespace UnityEngine
 {
 	public struct Matrix4x4
@@ -6,11 +6,10 @@ namespace UnityEngine
 		public float m00, m01, m02, m03;
 		public float m10, m11, m12, m13;
 		public float m20, m21, m22, m23;
-		public float m30, m31, m32, m33;
 
 		public static Matrix4x4 identity
 		{
-			get { return new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f }; }
+			get { return new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f }; }
 		}
 
 		/// <summary>Translation, rotation and scale, as Unity composes them (T * R * S).</summary>
@@ -23,8 +22,7 @@ namespace UnityEngine
 			{
 				m00 = ax.x, m01 = ay.x, m02 = az.x, m03 = pos.x,
 				m10 = ax.y, m11 = ay.y, m12 = az.y, m13 = pos.y,
-				m20 = ax.z, m21 = ay.z, m22 = az.z, m23 = pos.z,
-				m33 = 1f
+				m20 = ax.z, m21 = ay.z, m22 = az.z, m23 = pos.z
 			};
 		}
 

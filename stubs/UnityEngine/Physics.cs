@@ -3,18 +3,6 @@ namespace UnityEngine
 {
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~4;
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-		{
-			return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers);
-		}
-
 		/// <summary>The nearest enabled collider of an active object in the layer mask, within the distance.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
@@ -29,7 +17,7 @@ namespace UnityEngine
 				if (t < 0f || t > distance || t >= best)
 					continue;
 				best = t;
-				hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(t), distance = t };
+				hitInfo = new RaycastHit { collider = c };
 			}
 			return hitInfo.collider != null;
 		}

@@ -32,8 +32,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Material sharedMaterial { get { return _material; } set { _material = value; } }
-
 		/// <summary>World box of the MeshFilter's mesh (position, rotation and scale of the transform).</summary>
 		public Bounds bounds
 		{

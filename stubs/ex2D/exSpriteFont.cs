@@ -10,7 +10,6 @@ public class exSpriteFont : MonoBehaviour
 
 	private string _text = "";
 
-	public exBitmapFont fontInfo;
 	public Color topColor = Color.white;
 	public Color botColor = Color.white;
 
