@@ -85,15 +85,7 @@ public class CharacterManager : MonoBehaviour
 		Dictionary<string, object> data = c.saveNow();
 		data["saved"] = true.ToString();
 		foreach (string k in data.Keys)
-		{
-			XmlAttribute attr = node.Attributes[k];
-			if (attr == null)
-			{
-				attr = IOManager.createAttribute(k);
-				node.Attributes.Append(attr);
-			}
-			attr.Value = data[k] as string;
-		}
+			GBV.setAttribute(node, k, data[k] as string);
 	}
 
 	/// <summary>

@@ -116,7 +116,7 @@ public class GBV : MonoBehaviour
 	/// <summary>
 	/// Looked up by object name; made again by CharacterManager when a room change destroyed it.
 	/// </summary>
-	private static Character character(string charName)
+	public static Character character(string charName)
 	{
 		if (_GBV == null || _GBV.characters == null)
 			return null;
@@ -161,14 +161,12 @@ public class GBV : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Takes the pointers to the game's parts once their objects exist.
+	/// Takes the pointers to the cursor and the GUI once their objects exist (CharacterManager,
+	/// Views and ObjectPathFinder set their own pointers in their DirtyStart).
 	/// </summary>
 	public void DirtyStart()
 	{
-		characters = GameObject.Find("Characters").GetComponent<CharacterManager>();
 		_cursor = GameObject.Find("Cursor").GetComponent<Cursor>();
-		_opf = GameObject.Find("ObjectPathFinder").GetComponent<ObjectPathFinder>();
-		views = GameObject.Find("Views").GetComponent<Views>();
 		GameObject gui = GameObject.Find("Gui");
 		if (gui != null)
 			_gui = gui.GetComponent<Gui>();
@@ -199,7 +197,7 @@ public class GBV : MonoBehaviour
 		setAttribute(node, "saved", true.ToString());
 	}
 
-	private static void setAttribute(XmlNode node, string attributeName, string value)
+	public static void setAttribute(XmlNode node, string attributeName, string value)
 	{
 		XmlAttribute a = node.Attributes[attributeName];
 		if (a == null)

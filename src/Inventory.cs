@@ -161,10 +161,10 @@ public class Inventory : MonoBehaviour
 		List<string> images = new List<string>();
 		foreach (Item i in allItems)
 			images.Add(i.ID + ":" + i.image);
-		setAttribute(node, "saved", true.ToString());
-		setAttribute(node, "items", string.Join("|", ids.ToArray()));
-		setAttribute(node, "offset", offset.ToString());
-		setAttribute(node, "images", string.Join("|", images.ToArray()));
+		GBV.setAttribute(node, "saved", true.ToString());
+		GBV.setAttribute(node, "items", string.Join("|", ids.ToArray()));
+		GBV.setAttribute(node, "offset", offset.ToString());
+		GBV.setAttribute(node, "images", string.Join("|", images.ToArray()));
 	}
 
 	public void loadNow()
@@ -188,12 +188,5 @@ public class Inventory : MonoBehaviour
 				i.image = int.Parse(p[1]);
 		}
 		drawInventory();
-	}
-
-	private static void setAttribute(XmlNode node, string name, string value)
-	{
-		if (node.Attributes[name] == null)
-			node.Attributes.Append(IOManager.createAttribute(name));
-		node.Attributes[name].Value = value;
 	}
 }

@@ -102,28 +102,14 @@ public class Object_o : BaseObjectClass
 	/// </summary>
 	public bool mouseOver(Vector2 p)
 	{
-		return hit(p.x, p.y);
-	}
-
-	/// <summary>
-	/// The same test for the inventory close-up (room 22), which lies elsewhere in the scene; the
-	/// object's scene position already holds the room's offset.
-	/// </summary>
-	public bool mouseOver22(Vector3 p)
-	{
-		return hit(p.x, p.y);
-	}
-
-	private bool hit(float px, float py)
-	{
 		Texture2D tex = texture();
 		int w = width(), h = height();
 		if (!_visible || !_clickable || w <= 0 || h <= 0)
 			return false;
 		Vector3 pos = transform.position;
 		// The image covers rows Y-h .. Y-1, that is scene y from pos.y + 1 to pos.y + h.
-		int dx = Mathf.FloorToInt(px - pos.x);
-		int dy = Mathf.FloorToInt(py - pos.y) - 1;
+		int dx = Mathf.FloorToInt(p.x - pos.x);
+		int dy = Mathf.FloorToInt(p.y - pos.y) - 1;
 		if (dx < 0 || dy < 0 || dx >= w || dy >= h)
 			return false;
 		if (_useWholeImageAsHotspot || tex == null)
@@ -132,6 +118,15 @@ public class Object_o : BaseObjectClass
 		if (f != null && f._flipped)
 			dx = w - 1 - dx;
 		return tex.GetPixel(dx * tex.width / w, dy * tex.height / h).a != 0;
+	}
+
+	/// <summary>
+	/// The same test for the inventory close-up (room 22), which lies elsewhere in the scene; the
+	/// object's scene position already holds the room's offset.
+	/// </summary>
+	public bool mouseOver22(Vector3 p)
+	{
+		return mouseOver(p);
 	}
 	#endregion
 
@@ -148,16 +143,12 @@ public class Object_o : BaseObjectClass
 	public void SetView(int view, int loop) { SetView(view, loop, 0); }
 	public void SetView(int view, int loop, int frame) { queue("SetView", false, view, loop, frame); }
 
-	public void Animate(int loop, int delay) { Animate(loop, delay, RoomScriptBase.eOnce, RoomScriptBase.eBlock); }
-	public void Animate(int loop, int delay, int repeat) { Animate(loop, delay, repeat, RoomScriptBase.eBlock); }
 	public void Animate(int loop, int delay, int repeat, int block)
 	{
 		bool blocking = block == RoomScriptBase.eBlock;
 		queue("Animate", blocking, loop, delay, repeat == RoomScriptBase.eRepeat, blocking);
 	}
 
-	public void Move(int x, int y, int speed) { Move(x, y, speed, RoomScriptBase.eNoBlock, RoomScriptBase.eWalkableAreas); }
-	public void Move(int x, int y, int speed, int block) { Move(x, y, speed, block, RoomScriptBase.eWalkableAreas); }
 	/// <summary>
 	/// Moves in a straight line, speed pixels a tick; objects take no walkable areas into account.
 	/// </summary>

@@ -27,7 +27,6 @@ public class RenderOrderManager
 
 	public void StartOrderManager()
 	{
-		instance = this;
 		_room = null;
 		_closeUp = null;
 	}
@@ -37,8 +36,7 @@ public class RenderOrderManager
 	/// </summary>
 	public void Reset()
 	{
-		_room = null;
-		_closeUp = null;
+		StartOrderManager();
 		UpdateOrderManager();
 	}
 
@@ -102,7 +100,7 @@ public class RenderOrderManager
 
 	private void order(float roomZ)
 	{
-		// Insertion sort keeps equal entries in their order (objects before characters).
+		// Insertion sort keeps equal entries in their order.
 		for (int i = 1; i < _list.Count; i++)
 		{
 			Drawn d = _list[i];

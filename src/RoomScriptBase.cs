@@ -103,15 +103,15 @@ public class RoomScriptBase : MonoBehaviour
 
 	#region characters, items, dialogs
 	public Character cEgo { get { return GBV.cEgo; } }
-	public Character cBigfester { get { return character("cBigfester"); } }
-	public Character cBoot { get { return character("cBoot"); } }
-	public Character cBud { get { return character("cBud"); } }
-	public Character cFestersdog { get { return character("cFestersdog"); } }
-	public Character cGhost { get { return character("cGhost"); } }
-	public Character cLance { get { return character("cLance"); } }
-	public Character cMartha { get { return character("cMartha"); } }
-	public Character cMeanie { get { return character("cMeanie"); } }
-	public Character cPharm { get { return character("cPharm"); } }
+	public Character cBigfester { get { return GBV.character("cBigfester"); } }
+	public Character cBoot { get { return GBV.character("cBoot"); } }
+	public Character cBud { get { return GBV.character("cBud"); } }
+	public Character cFestersdog { get { return GBV.character("cFestersdog"); } }
+	public Character cGhost { get { return GBV.character("cGhost"); } }
+	public Character cLance { get { return GBV.cLance; } }
+	public Character cMartha { get { return GBV.character("cMartha"); } }
+	public Character cMeanie { get { return GBV.character("cMeanie"); } }
+	public Character cPharm { get { return GBV.character("cPharm"); } }
 
 	public Item iBudsIDCard { get { return find<Item>("Items", "iBudsIDCard"); } }
 	public Item iBullet { get { return find<Item>("Items", "iBullet"); } }
@@ -125,19 +125,6 @@ public class RoomScriptBase : MonoBehaviour
 	public Dialog dPharmacist { get { return find<Dialog>("Dialogs", "dPharmacist"); } }
 	public Dialog dMeanguy2 { get { return find<Dialog>("Dialogs", "dMeanguy2"); } }
 	public Dialog dManinblack3 { get { return find<Dialog>("Dialogs", "dManinblack3"); } }
-
-	/// <summary>
-	/// A character made again by CharacterManager when a room change destroyed it.
-	/// </summary>
-	private Character character(string charName)
-	{
-		Component c;
-		if (_refs.TryGetValue(charName, out c) && c != null)
-			return (Character)c;
-		Character found = GBV._GBV.characters.getCharacter(charName);
-		_refs[charName] = found;
-		return found;
-	}
 
 	private T find<T>(string root, string childName) where T : Component
 	{
@@ -332,10 +319,7 @@ public class RoomScriptBase : MonoBehaviour
 			Debug.LogError("No sound " + prams[0]);
 			return;
 		}
-		if (Audio.instance.disableSFX)
-			return;
-		AudioSource source = Audio.instance.sfxSource != null ? Audio.instance.sfxSource : Audio.instance.audio;
-		source.PlayOneShot(clip);
+		audioEffect.playOnce(clip);
 	}
 
 	/// <summary>

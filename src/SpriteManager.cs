@@ -7,8 +7,6 @@ using UnityEngine;
 /// </summary>
 public class SpriteManager : MonoBehaviour
 {
-	public static SpriteManager instance;
-
 	/// <summary>
 	/// A sprite: its texture and its size in pixels; realBaseline is the bottom row (the height).
 	/// </summary>
@@ -22,7 +20,7 @@ public class SpriteManager : MonoBehaviour
 
 	public void DirtyStart()
 	{
-		instance = this;
+		// Nothing to set up: sprites are loaded when asked for.
 	}
 
 	public static Sprite_And_XY getTexture(int image)

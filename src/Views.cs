@@ -28,12 +28,14 @@ public class Views : MonoBehaviour
 	/// Returns the view with this number, loading it when needed; null (with an error) when there
 	/// is no such view resource. Numbers below 1 mean "no view" and give null quietly.
 	/// </summary>
-	public View getView(int id)
+	public static View Get(int id)
 	{
 		if (id < 1)
 			return null;
+		// Characters start before Views.DirtyStart has run, so the object is found by name then.
+		Views views = GBV._GBV.views != null ? GBV._GBV.views : GameObject.Find("Views").GetComponent<Views>();
 		View view;
-		if (_views.TryGetValue(id, out view) && view != null)
+		if (views._views.TryGetValue(id, out view) && view != null)
 			return view;
 		Object prefab = Resources.Load("views/view" + id, typeof(GameObject));
 		if (prefab == null)
@@ -43,21 +45,11 @@ public class Views : MonoBehaviour
 		}
 		GameObject go = (GameObject)Instantiate(prefab);
 		go.name = "view" + id;
-		go.transform.parent = transform;
+		go.transform.parent = views.transform;
 		view = go.GetComponent<View>();
 		view.ID = id;
 		view.DirtyStart();
-		_views[id] = view;
+		views._views[id] = view;
 		return view;
-	}
-
-	/// <summary>
-	/// The same lookup for callers without a Views reference.
-	/// </summary>
-	public static View Get(int id)
-	{
-		// Characters start before Views.DirtyStart has run, so the object is found by name then.
-		Views views = GBV._GBV.views != null ? GBV._GBV.views : GameObject.Find("Views").GetComponent<Views>();
-		return views.getView(id);
 	}
 }

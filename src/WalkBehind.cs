@@ -11,12 +11,8 @@ public class WalkBehind : BaseObjectClass
 	public int Baseline;
 	public Texture2D texture;
 
-	[HideInInspector]
-	public Room _room;
-
 	public void DirtyStart(Room room)
 	{
-		_room = room;
 		_renderLayer = RenderLayer.WALKBEHIND;
 		if (texture == null)
 			return;

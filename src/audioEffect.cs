@@ -32,13 +32,20 @@ public class audioEffect
 
 	public void PlayInstantly()
 	{
-		if (_clip == null || Audio.instance == null || Audio.instance.disableSFX)
-			return;
+		if (playOnce(_clip))
+			_startTime = Time.time;
+	}
+
+	/// <summary>Plays a clip once on the sound-effect source; false when nothing played.</summary>
+	public static bool playOnce(AudioClip clip)
+	{
+		if (clip == null || Audio.instance == null || Audio.instance.disableSFX)
+			return false;
 		AudioSource source = Audio.instance.sfxSource != null ? Audio.instance.sfxSource : Audio.instance.audio;
 		if (source == null)
-			return;
-		source.PlayOneShot(_clip);
-		_startTime = Time.time;
+			return false;
+		source.PlayOneShot(clip);
+		return true;
 	}
 
 	public void Play(string owner)
