@@ -5,12 +5,6 @@ using Xunit;
 
 public class MainMenuTests
 {
-	static void Run(GameHost host, params string[] lines)
-	{
-		foreach (string line in lines)
-			Assert.True(host.Run(line), line);
-	}
-
 	[Fact]
 	public void OptionChangedInMenuIsSavedToSettingsFile()
 	{
@@ -19,10 +13,10 @@ public class MainMenuTests
 		GameHost host = new GameHost(RuntimePlatform.WindowsPlayer);
 
 		// The splash screens last 10 s; then Main shows its Options button.
-		Run(host, "wait 440");
+		OpeningTests.Run(host, "wait 440");
 		Assert.Contains(Player.DrawList, l => l.StartsWith("texture buttons 310.5,360,"));
 		// Options, switch the music off, OK.
-		Run(host, "click 480 408", "wait 30", "click 694 351", "wait 5", "click 304 543", "wait 30");
+		OpeningTests.Run(host, "click 480 408", "wait 30", "click 694 351", "wait 5", "click 304 543", "wait 30");
 
 		XmlDocument doc = new XmlDocument();
 		doc.Load(Path.Combine(data, "fester.xml"));
@@ -30,7 +24,7 @@ public class MainMenuTests
 
 		// The next start reads it back.
 		host = new GameHost(RuntimePlatform.WindowsPlayer);
-		Run(host, "wait 1");
+		OpeningTests.Run(host, "wait 1");
 		Assert.False(MainMenuController.instance.optionMusic);
 		Application.persistentDataPath = null;
 		Directory.Delete(data, true);

@@ -20,6 +20,13 @@ public class OpeningTests
 		return host;
 	}
 
+	/// <summary>Runs host commands, each of which must leave the program running.</summary>
+	public static void Run(GameHost host, params string[] lines)
+	{
+		foreach (string line in lines)
+			Assert.True(host.Run(line), line);
+	}
+
 	/// <summary>Runs frames until the room is active; fails after the given number of frames.</summary>
 	internal static void RunUntilRoom(GameHost host, int room, int frames, Action eachFrame = null)
 	{

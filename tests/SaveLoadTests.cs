@@ -10,12 +10,6 @@ using Xunit;
 /// </summary>
 public class SaveLoadTests
 {
-	static void Run(GameHost host, params string[] lines)
-	{
-		foreach (string line in lines)
-			Assert.True(host.Run(line), line);
-	}
-
 	/// <summary>New game up to the given room; the loading screen builds the game first.</summary>
 	static GameHost PlayUntilRoom(string data, RuntimePlatform platform, int room)
 	{
@@ -47,35 +41,35 @@ public class SaveLoadTests
 		GameHost host = PlayUntilRoom(data, RuntimePlatform.Android, 1);
 		Assert.False(ScriptManager._sm._insideCutscene);
 		// After the fade-in a floor click walks Ego (he enters room 1 off screen).
-		OpeningTests.Printed(() => Run(host, "wait 200", "move 300 360", "click 300 360", "wait 200"));
+		OpeningTests.Printed(() => OpeningTests.Run(host, "wait 200", "move 300 360", "click 300 360", "wait 200"));
 		Vector2 saved = Ego();
 		Assert.NotEqual(new Vector2(-100, -100), saved);
 
 		// Pause, Save, the new-save slot, the on-screen keyboard: "GameSaved" shows the name.
-		Run(host, "key ESC", "wait 30", "click 395 303", "wait 30", "click 426 153", "wait 5", "type Porch", "wait 30");
+		OpeningTests.Run(host, "key ESC", "wait 30", "click 395 303", "wait 30", "click 426 153", "wait 5", "type Porch", "wait 30");
 		Assert.Contains(Player.DrawList, l => l.StartsWith("box ") && l.EndsWith(": \"Porch\""));
 		string file = Directory.GetFiles(Path.Combine(data, "SaveGames")).Single(f => !f.EndsWith("SaveFile0.xml"));
 		string savedXml = File.ReadAllText(file);
 		Assert.Contains("Name=\"Porch\"", savedXml);
 		// OK goes back to the game.
-		Run(host, "click 480 543", "wait 30");
+		OpeningTests.Run(host, "click 480 543", "wait 30");
 		Assert.False(MainScript.instance.isPaused);
-		OpeningTests.Printed(() => Run(host, "move 200 300", "click 200 300", "wait 200"));
+		OpeningTests.Printed(() => OpeningTests.Run(host, "move 200 300", "click 200 300", "wait 200"));
 		Assert.NotEqual(saved, Ego());
 
 		// No menu button quits to the menu: the game itself calls MainScript.QuitTheGame.
 		MainScript.instance.QuitTheGame();
-		Run(host, "wait 30");
+		OpeningTests.Run(host, "wait 30");
 		Assert.False(MainScript.instance);
 		// Main's Load, then the save's row (row 1 is the auto-save).
-		OpeningTests.Printed(() => Run(host, "click 568 303", "wait 30", "click 300 249", "wait 150"));
+		OpeningTests.Printed(() => OpeningTests.Run(host, "click 568 303", "wait 30", "click 300 249", "wait 150"));
 		Assert.Equal(1, RoomManager.ActiveRoom);
 		Assert.Equal(saved, Ego());
 		Assert.False(MainScript.instance.isPaused);
 
 		// Saved again at once, the loaded game writes the state it was loaded from (SaveFile0.xml,
 		// the auto-save, is written with every save).
-		Run(host, "key ESC", "wait 30", "click 395 303", "wait 30", "click 426 249", "wait 5", "type Again", "wait 30");
+		OpeningTests.Run(host, "key ESC", "wait 30", "click 395 303", "wait 30", "click 426 249", "wait 5", "type Again", "wait 30");
 		Assert.Equal(State(savedXml), State(File.ReadAllText(Path.Combine(data, "SaveGames", "SaveFile0.xml"))));
 		Application.persistentDataPath = null;
 		Directory.Delete(data, true);
@@ -91,12 +85,12 @@ public class SaveLoadTests
 			host.Run("wait 1");
 		Assert.True(ScriptManager._sm._insideCutscene);
 
-		Run(host, "key ESC", "wait 30", "click 395 303", "wait 30");
+		OpeningTests.Run(host, "key ESC", "wait 30", "click 395 303", "wait 30");
 		string screen = (string)typeof(MainMenuController).GetField("currentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MainMenuController.instance);
 		Assert.Equal("CannotSave", screen);
 		Assert.False(Directory.Exists(Path.Combine(data, "SaveGames")));
 		// Back, then Continue resumes the cutscene.
-		Run(host, "click 480 543", "wait 30", "click 480 93", "wait 5");
+		OpeningTests.Run(host, "click 480 543", "wait 30", "click 480 93", "wait 5");
 		Assert.False(MainScript.instance.isPaused);
 		Application.persistentDataPath = null;
 		Directory.Delete(data, true);
