@@ -905,6 +905,7 @@ public class IOManager : MonoBehaviour
 				{
 					dirInfo = new DirectoryInfo(Application.persistentDataPath + "/SaveGames");
 					infos = dirInfo.GetFileSystemInfos();
+					Array.Sort(infos, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 					if (infos == null || infos.Length == 0)
 					{
 						return saveData;

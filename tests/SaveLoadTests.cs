@@ -95,4 +95,33 @@ public class SaveLoadTests
 		Application.persistentDataPath = null;
 		Directory.Delete(data, true);
 	}
+
+	[Fact]
+	public void LoadListOfANewStartBeginsWithTheAutoSaveThenTheSavesByID()
+	{
+		string data = OpeningTests.TempData();
+		string saves = Path.Combine(data, "SaveGames");
+		Directory.CreateDirectory(saves);
+		File.WriteAllText(Path.Combine(saves, "SaveFile0.xml"), "<SaveData ID=\"0\" Name=\"-- AUTO-SAVE --\" />");
+		foreach (string n in new[] { "A", "B", "C", "D" })
+		{
+			string id = "26120" + (n[0] - 'A' + 1) + "000000";
+			File.WriteAllText(Path.Combine(saves, "SaveFile" + id + ".xml"), "<SaveData ID=\"" + id + "\" Name=\"" + n + "\" />");
+		}
+		Application.persistentDataPath = data;
+		GameHost host = new GameHost(RuntimePlatform.Android);
+
+		// Main's Load shows the last four entries; scrolled up, entry 0 heads the list, unnumbered.
+		OpeningTests.Run(host, "wait 440", "click 568 303", "wait 30");
+		Assert.Equal(new[] { "1: A", "2: B", "3: C", "4: D" }, Labels());
+		OpeningTests.Run(host, "move 816 201", "click 816 201", "wait 5");
+		Assert.Equal(new[] { "-- AUTO-SAVE --", "1: A", "2: B", "3: C" }, Labels());
+		Application.persistentDataPath = null;
+		Directory.Delete(data, true);
+	}
+
+	static string[] Labels()
+	{
+		return Player.DrawList.Where(l => l.StartsWith("label ")).Select(l => l.Substring(l.IndexOf(": ") + 2)).ToArray();
+	}
 }
