@@ -129,8 +129,10 @@ public class GameHost
 				Key(rest);
 				break;
 			case "type":
-				// The game reads the text while the keyboard is open, then sees it done.
+				// The game reads the text while the keyboard is open, then sees it done. With no
+				// on-screen keyboard (desktop) the text and Return are the frame's typed characters.
 				TouchScreenKeyboard.Type(rest, false);
+				Input.inputString = rest + "\n";
 				Frames(1);
 				TouchScreenKeyboard.Type(rest);
 				Frames(1);

@@ -32,10 +32,9 @@ public static class AStarHelper
     // heuristic distance
     private static float HeuristicCostEstimate(PathNode start, PathNode goal)
     {
-        // Manhattan distance, while step cost is straight-line distance. For example, from (0,0)
-        // to (3,4) the estimate is 7 but the step cost is 5, so the estimate can overshoot and the
-        // path found isn't guaranteed to be the shortest.
-        return Mathf.Abs(start.Position.x - goal.Position.x) + Mathf.Abs(start.Position.y - goal.Position.y);
+        // Straight-line distance, the same measure as the step cost, so the estimate never
+        // overshoots and the path found is the shortest.
+        return Vector2.Distance(start.Position, goal.Position);
     }
     // determines the node with the lowest score
     private static PathNode LowestScore<PathNode>(List<PathNode> openset, Dictionary<PathNode, float> scores)

@@ -1094,9 +1094,9 @@ public class Cursor : BaseObjectClass
                 }
             }
 
-			// Keyboard or text input is only polled on frames with no click, so a click and a
-			// typed command are never handled in the same frame.
-			if(!_clicked && !_clickedButton2 && !_clickedButton3)
+			// Keyboard or text input is only polled while the cursor is shown and on frames with no
+			// click, so a click and a typed command are never handled in the same frame.
+			if(cursorEnabled && !_clicked && !_clickedButton2 && !_clickedButton3)
 			{
 				inputGained = _input.checkInput();
 				if(inputGained) {_input.handleInput();}
@@ -1340,7 +1340,7 @@ public class Cursor : BaseObjectClass
                         else if (o[3] != -1 && o[5] == 1) //object targeted
                         {
                             int objectType = 3;
-                            GBV._GBV._rm.BroadcastMessage("ActionType", objectType);
+                            GBV._GBV._rm.BroadcastMessage("ActionType", o[0]);
                             GBV._GBV._rm.BroadcastMessage("ObjectType", objectType);
                             GBV._GBV._rm.BroadcastMessage("TalkO", o[3]);
                             resetSelected();
@@ -3194,7 +3194,7 @@ public class Cursor : BaseObjectClass
         Object_o[] occ = GBV._GBV._rm._inventoryCloseUp.GetComponentsInChildren<Object_o>();
         object[] things = new object[5];
         int baseline, objectIndex;
-        baseline = 0;
+        baseline = int.MinValue;
         objectIndex = 0;
 
         bool objectFound = false;

@@ -171,7 +171,7 @@ public class FadeToBlack : BaseObjectClass {
 		if(_forfunctionFadeIn)
 		{
 			_forfunctionFadeDTtimer+=MainScript._dt;
-			_forfunctionAlpha = 1-(_forfunctionFadeDTtimer/_forfunctionFadeTimer);
+			_forfunctionAlpha = _forfunctionFadeDTtimer/_forfunctionFadeTimer;
 			this.GetComponent<MeshRenderer>().material.SetFloat ("_Alpha",_forfunctionAlpha);
 			
 
@@ -253,6 +253,7 @@ public class FadeToBlack : BaseObjectClass {
 		this._forfunctionFadeIn = true;
 		this._forfunctionAlpha = 0;
 		this._forfunctionWait = false;
+		this.renderer.enabled = true;
 	}
 	
 	public void startFadeOutScript(float time)

@@ -663,7 +663,10 @@ public class Gui : MonoBehaviour
             if (ScriptManager._sm._insideCutscene || MainScript.instance._rm.inventoryCloseUpOpen || MainScript.instance._fToB.fadeIn || MainScript.instance._fToB.wait || MainScript.instance._fToB.fadeOut || GBV._GBV._gui.showingDialogs)
                 pauseButton.renderer.enabled = false;
             else
+            {
                 pauseButton.renderer.enabled = true;
+                pauseButton.collider.enabled = true;
+            }
         }
         else
         {

@@ -27,9 +27,8 @@ public class Hotspot : MonoBehaviour
 		// The hotspot must sit two levels under the Room object, or room is null and the check
 		// throws.
 		Room room = transform.parent.parent.GetComponent<Room>();
-		// Screen y is negative going down, so it is negated to index the table. Row 0 and the last
-		// row never match because the bounds checks are strict.
-		if (Enabled && room._pixelTableHotspots != null && vec.x<=room._pixelTableHotspots.GetUpperBound(0) && vec.x>=0 && vec.y*-1>0 && vec.y*-1<room._pixelTableHotspots.GetUpperBound(1))
+		// Screen y is negative going down, so it is negated to index the table.
+		if (Enabled && room._pixelTableHotspots != null && vec.x<=room._pixelTableHotspots.GetUpperBound(0) && vec.x>=0 && vec.y*-1>=0 && vec.y*-1<=room._pixelTableHotspots.GetUpperBound(1))
 			if (room._pixelTableHotspots[(int)vec.x, (int)vec.y*-1]==HotspotID)
 				return true;
 
@@ -42,7 +41,7 @@ public class Hotspot : MonoBehaviour
     public bool mouseOverRealCoords(Vector3 vec)
     {
         Room room = transform.parent.parent.GetComponent<Room>();
-        if (Enabled && room._pixelTableHotspots!=null && vec.x <= room._pixelTableHotspots.GetUpperBound(0) && vec.x >= 0 && vec.y >0 && vec.y < room._pixelTableHotspots.GetUpperBound(1))
+        if (Enabled && room._pixelTableHotspots!=null && vec.x <= room._pixelTableHotspots.GetUpperBound(0) && vec.x >= 0 && vec.y >=0 && vec.y <= room._pixelTableHotspots.GetUpperBound(1))
             if (room._pixelTableHotspots[(int)vec.x, (int)vec.y] == HotspotID)
                 return true;
 

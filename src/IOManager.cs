@@ -578,8 +578,7 @@ public class IOManager : MonoBehaviour
 			{
 				TextReader reader = new StreamReader(Application.persistentDataPath + "/SaveGames/SaveFile" + id + ".xml");
 				instance.currentFile = new XmlDocument();
-				instance.currentFile.Load(reader);
-				reader.Close();
+				try { instance.currentFile.Load(reader); } finally { reader.Close(); }
 				// The loaded file is relabelled as the auto-save slot, so the next autoSave writes
 				// it to SaveFile0.xml and leaves the named slot it came from untouched.
 				instance.currentFile.SelectSingleNode("SaveData").Attributes["Name"].Value = autoSaveName;
@@ -601,7 +600,7 @@ public class IOManager : MonoBehaviour
 		XmlNode timersNode = instance.currentFile.SelectSingleNode("SaveData/Timers");
 
 		// Column 0 of each timer row goes to tm1 and column 1 to tm2.
-		for (int i = 0; i < MainScript.instance._timers.GetUpperBound(0); i++)
+		for (int i = 0; i <= MainScript.instance._timers.GetUpperBound(0); i++)
 		{
 			XmlNode timerNode = instance.currentFile.SelectSingleNode("SaveData/Timers/timer" + i.ToString());
 			if (timerNode == null)
@@ -638,7 +637,7 @@ public class IOManager : MonoBehaviour
 	/// </summary>
 	public static void loadTimers()
 	{
-		for (int i = 0; i < MainScript.instance._timers.GetUpperBound(0); i++)
+		for (int i = 0; i <= MainScript.instance._timers.GetUpperBound(0); i++)
 		{
 			XmlNode timerNode = instance.currentFile.SelectSingleNode("SaveData/Timers/timer" + i.ToString());
 			if (timerNode == null)
@@ -942,8 +941,7 @@ public class IOManager : MonoBehaviour
 						// skipped by the catches below, and files without SaveData by the check.
 						TextReader reader = new StreamReader(Application.persistentDataPath + "/SaveGames/" + infos[i].Name);
 						XmlDocument doc = new XmlDocument();
-						doc.Load(reader);
-						reader.Close();
+						try { doc.Load(reader); } finally { reader.Close(); }
 						
 						if (doc.SelectSingleNode("SaveData") == null)
 						{
@@ -978,7 +976,7 @@ public class IOManager : MonoBehaviour
 			{
 				// Bubble sort by numeric id, moving names along with ids. Comparison starts at
 				// index 1, so the entry at index 0 is never compared or moved.
-				if (idArr.Count > 3)
+				if (idArr.Count > 2)
 				{
 					bool swapped = true;
 					while (swapped)
@@ -1084,8 +1082,7 @@ public class IOManager : MonoBehaviour
 						{
 							TextReader reader = new StreamReader(Application.persistentDataPath + "/SaveGames/" + infos[i].Name);
 							XmlDocument doc = new XmlDocument();
-							doc.Load(reader);
-							reader.Close();
+							try { doc.Load(reader); } finally { reader.Close(); }
 							
 							if (doc.SelectSingleNode("SaveData") == null)
 							{
@@ -1119,7 +1116,7 @@ public class IOManager : MonoBehaviour
 				
 				if (idArr.Count > 0)
 				{
-					if (idArr.Count > 3)
+					if (idArr.Count > 2)
 					{
 						bool swapped = true;
 						while (swapped)

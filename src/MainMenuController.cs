@@ -909,7 +909,8 @@ public class MainMenuController : MonoBehaviour
     }
     #region Text Input
     /// <summary>
-    /// Only Android uses the on-screen keyboard. On other platforms this method changes nothing.
+    /// Only Android uses the on-screen keyboard. On other platforms the typed characters edit
+    /// the name, and Return saves it.
     /// </summary>
     void TextInput()
     {
@@ -938,6 +939,24 @@ public class MainMenuController : MonoBehaviour
                 if (keyboard.active)
                     keyboard.active = false;
                 
+            }
+        }
+        else
+        {
+            foreach (char c in Input.inputString)
+            {
+                if (c == '\b')
+                {
+                    if (newSaveName.Length > 0)
+                        newSaveName = newSaveName.Substring(0, newSaveName.Length - 1);
+                }
+                else if (c == '\n' || c == '\r')
+                {
+                    if (newSaveName.Length > 0)
+                        AddNewSave(newSaveName);
+                }
+                else if (newSaveName.Length < saveNameMaxLength)
+                    newSaveName += c;
             }
         }
     }

@@ -240,7 +240,7 @@ public class MainScript : MonoBehaviour
 		}
 
 		//clear timer array
-		for(int y=0;y<_timers.GetUpperBound(0);y++)
+		for(int y=0;y<=_timers.GetUpperBound(0);y++)
 		{
 			_timers[y,0] = 0f;
 			_timers[y,1] = 0f;	
@@ -288,7 +288,7 @@ public class MainScript : MonoBehaviour
 
 		// Column 0 holds elapsed seconds and column 1 the target. A timer counts only while its
 		// target is nonzero, and stops once it has gone past the target.
-		for(int i=0;i<_timers.GetUpperBound(0);i++)
+		for(int i=0;i<=_timers.GetUpperBound(0);i++)
 		{
 			if(_timers[i,1] != 0 && _timers[i,0] <= _timers[i,1])
 			{
@@ -941,9 +941,9 @@ public class MainScript : MonoBehaviour
 	{
 		WalkableArea[] walkableAreas = GBV._GBV._rm.getCurrentRoom().GetComponentsInChildren<WalkableArea>();
 		string str = string.Empty;
-		for(int i=0;i<_rm.getCurrentRoom()._pixelTable.GetUpperBound(1);i++)
+		for(int i=0;i<=_rm.getCurrentRoom()._pixelTable.GetUpperBound(1);i++)
 		{
-			for(int j=0;j<_rm.getCurrentRoom()._pixelTable.GetUpperBound(0);j++)
+			for(int j=0;j<=_rm.getCurrentRoom()._pixelTable.GetUpperBound(0);j++)
 			{
 				int tempWalkableArea = _rm.getCurrentRoom()._pixelTable[j,i];
 				bool found = false;

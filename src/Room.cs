@@ -74,10 +74,9 @@ public class Room : MonoBehaviour
 				{
 					for(int y = 0; y < HotSpotImage.texture.height; y++)
 					{
-						// The source row is flipped (height - y), so table row 0 is the top of the
-						// image. When y is 0 the row read is height itself, one past the last
-						// pixel, and GetPixel's wrap or clamp mode decides what that row holds.
-						Color pixelColor = HotSpotImage.texture.GetPixel(x,HotSpotImage.texture.height - y);
+						// The source row is flipped (height - 1 - y), so table row 0 is the top of the
+						// image.
+						Color pixelColor = HotSpotImage.texture.GetPixel(x,HotSpotImage.texture.height - 1 - y);
 						
 						bool vereistefind = false;
 						// Fully transparent pixels are never matched against the palette, even
@@ -131,7 +130,7 @@ public class Room : MonoBehaviour
 				{
 					for(int y = 0; y < RegionImage.texture.height; y++)
 					{
-						Color pixelColor = RegionImage.texture.GetPixel(x,RegionImage.texture.height - y);
+						Color pixelColor = RegionImage.texture.GetPixel(x,RegionImage.texture.height - 1 - y);
 						
 						bool vereistefind = false;
 						if(pixelColor.a != 0)
@@ -195,7 +194,7 @@ public class Room : MonoBehaviour
 				{
 					// Unlike hotspots and regions, there is no alpha test here. A transparent
 					// pixel can still match a palette colour.
-					Color pixelColor = WalkableAreaImage.GetPixel(x,WalkableAreaImage.height - y);
+					Color pixelColor = WalkableAreaImage.GetPixel(x,WalkableAreaImage.height - 1 - y);
 					
 					_pixelTable[x,y] = -1;
 					

@@ -221,7 +221,7 @@ public class RoomManager : MonoBehaviour
 		        {
 		            Debug.LogError("Room name not found. Id: " + ActiveRoom);
 		        }
-		        else if(_rm._preloadedRoom == null)
+		        else if(_rm._preloadedRoom == null || _rm._preloadedRoom.name != _rm._roomNames[ActiveRoom])
 		        { 
 					if(_rm.transform.FindChild(_rm._roomNames[ActiveRoom]) == null)
 			        {
@@ -236,8 +236,8 @@ public class RoomManager : MonoBehaviour
 			            Debug.LogError("Error room not found! id: " + ActiveRoom);
 			        }
 				}else{
-					// The preloaded room is used regardless of which room ID it was preloaded for,
-					// and _preloadedRoom is not cleared afterwards.
+					// The preloaded room is used when it was preloaded for this room ID, and
+					// _preloadedRoom is not cleared afterwards.
 					_rm._activeroom = _rm._preloadedRoom;
 				}
 			}

@@ -434,10 +434,9 @@ public class room22_inventorycloseup : RoomScriptBase {
 			} else if (iBudsIDCard.Graphic == 1598) {
 				oFesterIDPhoto.Visible = true;
 			}
-			// Unlike room_Load, this does not reset Fester's photo's transparency. It keeps
-			// whatever value it had before.
 			oBudID.Transparency = 0f;
 			oBudIDPhoto.Transparency = 0f;
+			oFesterIDPhoto.Transparency = 0f;
 		} else if (GBV._GBV.lookedAtShoppingList) {
 			oShoppingList.Visible = true;
 			oShoppingList.Transparency = 0f;

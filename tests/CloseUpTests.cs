@@ -37,6 +37,20 @@ public class CloseUpTests
 		Assert.False(closeUp.activeSelf);
 	}
 
+	[Fact]
+	public void SwitchedWithoutFadeToBudsCardFestersPhotoOnItShows()
+	{
+		GameHost host = OpenCloseUp(OpenCloseUp(null, "lookedAtShoppingList"), "lookedAtNewspaper");
+		GameObject.Find("iBudsIDCard").GetComponent<Item>().Graphic = 1598;
+		GBV._GBV.lookedAtNewspaper = false;
+		GBV._GBV.lookedAtBudID = true;
+		GBV._GBV.changeInventoryCloseup = true;
+		OpeningTests.Printed(() => host.Run("wait 40"));
+		Object_o photo = GBV._GBV._rm._inventoryCloseUp.GetComponentsInChildren<Object_o>(true).First(o => o.name == "oFesterIDPhoto");
+		Assert.True(photo.Visible);
+		Assert.Equal(0f, photo.Transparency);
+	}
+
 	/// <summary>
 	/// Opens the close-up as an item's look handler would (the flag set, Ego's place kept) and runs
 	/// until its script and the fades are done. With no host, a new game is played to room 1 first,

@@ -62,6 +62,19 @@ public class OpeningTests
 	}
 
 	[Fact]
+	public void GameThatStartsInACutsceneRunsWithTheCursorHidden()
+	{
+		Printed(() => {
+			GameHost host = NewGame(TempData());
+			for (int i = 0; i < 200 && !MainScript.instance; i++)
+				host.Run("wait 1");
+			// A cutscene begun before the cursor's first update, as a room's StartCutscene would.
+			ScriptManager._sm._insideCutscene = true;
+			Run(host, "wait 100");
+		});
+	}
+
+	[Fact]
 	public void NewGameFadesFromRoom27ToRoom17()
 	{
 		bool sawRoom27 = false;

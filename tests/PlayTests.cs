@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -115,6 +116,31 @@ public class PlayTests
 		host.Run("move 489 562");
 		host.Run("wait 10");
 		Assert.Equal("Look at Shopping list", CommandLine());
+	}
+
+	[Fact]
+	public void ChangeRoomShowsTheRoomAskedForThoughAnotherWasPreloaded()
+	{
+		GameHost host = InRoom(1);
+		RoomManager.preLoadRoom(20);
+		OpeningTests.Printed(() => {
+			GBV.cEgo.ChangeRoom(13, 60, 140);
+			OpeningTests.RunUntilRoom(host, 13, 400);
+		});
+		Assert.Equal(13, GBV._GBV._rm.getCurrentRoom().Number);
+	}
+
+	[Fact]
+	public void ScriptFadeInBlacksTheScreenAndHoldsIt()
+	{
+		GameHost host = InRoom(1);
+		FadeToBlack fade = MainScript.instance._fToB;
+		ScriptManager._sm.addScriptEvent("FadeIn", fade.name, new List<string> { "30" }, true);
+		OpeningTests.Printed(() => host.Run("wait 40"));
+		Assert.True(fade._forfunctionWait);
+		Assert.True(fade.renderer.enabled);
+		Dictionary<string, object> values = (Dictionary<string, object>)typeof(Material).GetField("values", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fade.renderer.material);
+		Assert.True((float)values["_Alpha"] >= 1f);
 	}
 
 	[Fact]

@@ -40,8 +40,12 @@ public class SaveLoadTests
 		string data = OpeningTests.TempData();
 		GameHost host = PlayUntilRoom(data, RuntimePlatform.Android, 1);
 		Assert.False(ScriptManager._sm._insideCutscene);
+		// The last timer, with a target of 1 s, counts while Ego walks and stops past it.
+		MainScript.instance._timers[19, 1] = 1f;
 		// After the fade-in a floor click walks Ego (he enters room 1 off screen).
 		OpeningTests.Printed(() => OpeningTests.Run(host, "wait 200", "move 300 360", "click 300 360", "wait 200"));
+		float timer = MainScript.instance._timers[19, 0];
+		Assert.True(timer > 1f);
 		Vector2 saved = Ego();
 		Assert.NotEqual(new Vector2(-100, -100), saved);
 
@@ -51,6 +55,7 @@ public class SaveLoadTests
 		string file = Directory.GetFiles(Path.Combine(data, "SaveGames")).Single(f => !f.EndsWith("SaveFile0.xml"));
 		string savedXml = File.ReadAllText(file);
 		Assert.Contains("Name=\"Porch\"", savedXml);
+		Assert.Contains("<timer19 tm1=\"" + timer + "\" tm2=\"1\" />", savedXml);
 		// OK goes back to the game.
 		OpeningTests.Run(host, "click 480 543", "wait 30");
 		Assert.False(MainScript.instance.isPaused);
@@ -65,12 +70,27 @@ public class SaveLoadTests
 		OpeningTests.Printed(() => OpeningTests.Run(host, "click 568 303", "wait 30", "click 300 249", "wait 150"));
 		Assert.Equal(1, RoomManager.ActiveRoom);
 		Assert.Equal(saved, Ego());
+		Assert.Equal(timer, MainScript.instance._timers[19, 0]);
 		Assert.False(MainScript.instance.isPaused);
 
 		// Saved again at once, the loaded game writes the state it was loaded from (SaveFile0.xml,
 		// the auto-save, is written with every save).
 		OpeningTests.Run(host, "key ESC", "wait 30", "click 395 303", "wait 30", "click 426 249", "wait 5", "type Again", "wait 30");
 		Assert.Equal(State(savedXml), State(File.ReadAllText(Path.Combine(data, "SaveGames", "SaveFile0.xml"))));
+		Application.persistentDataPath = null;
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void DesktopSaveTakesTheTypedName()
+	{
+		string data = OpeningTests.TempData();
+		GameHost host = PlayUntilRoom(data, RuntimePlatform.WindowsPlayer, 1);
+		// Pause, Save, the new-save slot, then the name typed with Return.
+		OpeningTests.Run(host, "wait 200", "key ESC", "wait 30", "click 395 303", "wait 30", "click 426 153", "wait 5", "type Porch", "wait 30");
+		Assert.Contains(Player.DrawList, l => l.StartsWith("box ") && l.EndsWith(": \"Porch\""));
+		string file = Directory.GetFiles(Path.Combine(data, "SaveGames")).Single(f => !f.EndsWith("SaveFile0.xml"));
+		Assert.Contains("Name=\"Porch\"", File.ReadAllText(file));
 		Application.persistentDataPath = null;
 		Directory.Delete(data, true);
 	}

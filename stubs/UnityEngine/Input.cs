@@ -21,6 +21,9 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return GetButtonDown(key.ToString()); }
 
+		/// <summary>The characters typed this frame; Return is '\n', Backspace '\b'.</summary>
+		public static string inputString { get; set; } = "";
+
 		public static float GetAxis(string axisName)
 		{
 			float v;
@@ -51,6 +54,7 @@ namespace UnityEngine
 			pressed.Clear();
 			released.Clear();
 			axes.Remove("Wheel");
+			inputString = "";
 		}
 
 		/// <summary>Forgets every held button, key and axis and puts the mouse at 0,0.</summary>
