@@ -132,7 +132,7 @@ public class GameHost
 				// The game reads the text while the keyboard is open, then sees it done. With no
 				// on-screen keyboard (desktop) the text and Return are the frame's typed characters.
 				TouchScreenKeyboard.Type(rest, false);
-				Input.inputString = rest + "\n";
+				Input.SetInputString(rest + "\n");
 				Frames(1);
 				TouchScreenKeyboard.Type(rest);
 				Frames(1);

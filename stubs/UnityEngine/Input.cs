@@ -22,7 +22,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return GetButtonDown(key.ToString()); }
 
 		/// <summary>The characters typed this frame; Return is '\n', Backspace '\b'.</summary>
-		public static string inputString { get; set; } = "";
+		public static string inputString { get; private set; } = "";
 
 		public static float GetAxis(string axisName)
 		{
@@ -47,6 +47,9 @@ namespace UnityEngine
 		public static void SetKey(KeyCode key, bool down) { SetButton(key.ToString(), down); }
 
 		public static void SetAxis(string name, float value) { axes[name] = value; }
+
+		/// <summary>Characters typed in this frame (inputString).</summary>
+		public static void SetInputString(string text) { inputString = text; }
 
 		/// <summary>Ends the frame: clears the Down/Up edges and the wheel.</summary>
 		public static void EndFrame()
