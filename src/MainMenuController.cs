@@ -42,7 +42,7 @@ public class MainMenuController : MonoBehaviour
     /// the real screen through rx and ry.
     /// </summary>
     private int gridSize = 32, screenWidth = 320, screenHeight = 200;
-    private float screenWidthHalve = 160f;
+    private float screenWidthHalf = 160f;
     private Hashtable menuState;
     private Hashtable menuButtons;
 
@@ -1067,38 +1067,38 @@ public class MainMenuController : MonoBehaviour
             }
             // Continue is enabled when a save exists or a game is running, and disabled while
             // cloud data is loading.
-            PrankButton("continue", (float)screenWidthHalve, 15.0f + mobilePushY, "center", contButtonActive);
+            DrawButton("continue", screenWidthHalf, 15.0f + mobilePushY, "center", contButtonActive);
 
-            bool saveButton = false;
+            bool saveActive = false;
             if (!gettingDataFromCloud && isGameRunning)
             {
-                    saveButton = true;
+                    saveActive = true;
             }
 
-            bool goButton = false;
+            bool newGameActive = false;
             if (!gettingDataFromCloud)
             {
-                goButton = true;
+                newGameActive = true;
             }
-            PrankButton("newGame", (float)screenWidthHalve, 50.0f + mobilePushY, "center", goButton);
+            DrawButton("newGame", screenWidthHalf, 50.0f + mobilePushY, "center", newGameActive);
             
             // Save and Load sit side by side, right- and left-aligned against the centre line.
-            PrankButton("save", (float)screenWidthHalve - 1.0f, 85.0f + mobilePushY, "right", saveButton);
-            PrankButton("load", (float)screenWidthHalve + 2.0f, 85.0f + mobilePushY, "left", savedGameExists);
+            DrawButton("save", screenWidthHalf - 1.0f, 85.0f + mobilePushY, "right", saveActive);
+            DrawButton("load", screenWidthHalf + 2.0f, 85.0f + mobilePushY, "left", savedGameExists);
 
             if (!isMobileDevice)
             {
-                PrankButton("settings", (float)screenWidthHalve, 120.0f + mobilePushY, "center", true);
-                PrankButton("quit", (float)screenWidthHalve, 155.0f, "center", true);
+                DrawButton("settings", screenWidthHalf, 120.0f + mobilePushY, "center", true);
+                DrawButton("quit", screenWidthHalf, 155.0f, "center", true);
             }
             else
             {
-                PrankButton("settings", (float)screenWidthHalve, 155.0f + mobilePushY, "center", true);
-                PrankButton("howToPlay", (float)screenWidthHalve, 120.0f, "center", true);
+                DrawButton("settings", screenWidthHalf, 155.0f + mobilePushY, "center", true);
+                DrawButton("howToPlay", screenWidthHalf, 120.0f, "center", true);
                 if(isIOS)
                 {
-                    PrankButton("cloudButton", 8f, 123.0f, "left", true);
-                    PrankButton("gameCenter", 8f, 163.0f, "left", true);
+                    DrawButton("cloudButton", 8f, 123.0f, "left", true);
+                    DrawButton("gameCenter", 8f, 163.0f, "left", true);
                 }
             }
         }
@@ -1107,23 +1107,23 @@ public class MainMenuController : MonoBehaviour
         else if (menuState["Options"].Equals(true))
         {
 
-            PaintPart(buttons, (float) AUx + screenWidthHalve - 148.0f + MASTER_X, (float) AUy + 16f + MASTER_Y, 0.0f, 0.0f, 296.0f, (float)(gridSize * 6));
+            PaintPart(buttons, AUx + screenWidthHalf - 148.0f + MASTER_X, AUy + 16f + MASTER_Y, 0.0f, 0.0f, 296.0f, (float)(gridSize * 6));
 
-            PrankLabel("settingsTitle", (float)screenWidthHalve, 12f, "center");
+            DrawLabel("settingsTitle", screenWidthHalf, 12f, "center");
 
             if (isMobileDevice)
             {
-                PrankLabel("settingsPause", (float)screenWidthHalve - 92f, 101f, "left");
-                PrankLabel("settingsAudio", (float)screenWidthHalve - 92f, 132f, "left");
-                PrankLabel("settingsDialogueSpeed", (float)screenWidthHalve - 92f, 38f, "left");
-                PrankLabel("settingsCommandLine", (float)screenWidthHalve - 92f, 70f, "left");
+                DrawLabel("settingsPause", screenWidthHalf - 92f, 101f, "left");
+                DrawLabel("settingsAudio", screenWidthHalf - 92f, 132f, "left");
+                DrawLabel("settingsDialogueSpeed", screenWidthHalf - 92f, 38f, "left");
+                DrawLabel("settingsCommandLine", screenWidthHalf - 92f, 70f, "left");
                 
             }
             else
             {
-                PrankLabel("settingsDialogueSpeed", (float)screenWidthHalve - 92f, 70f, "left");
-                PrankLabel("settingsMusic", (float)screenWidthHalve - 92f, 101f, "left");
-                PrankLabel("settingsSFX", (float)screenWidthHalve - 92f, 132f, "left");
+                DrawLabel("settingsDialogueSpeed", screenWidthHalf - 92f, 70f, "left");
+                DrawLabel("settingsMusic", screenWidthHalf - 92f, 101f, "left");
+                DrawLabel("settingsSFX", screenWidthHalf - 92f, 132f, "left");
 
             }
 
@@ -1131,119 +1131,119 @@ public class MainMenuController : MonoBehaviour
             {
                 // On mobile the single audio checkbox shows the SFX working copy. ChangeSetting
                 // toggles music with it.
-                PrankButton("optionHidepause", (float)screenWidthHalve + 50f, 101f, "left", tempOption[0]);
-                PrankButton("optionSFX", (float)screenWidthHalve + 50f, 132f, "left", tempOption[2]);
+                DrawButton("optionHidepause", screenWidthHalf + 50f, 101f, "left", tempOption[0]);
+                DrawButton("optionSFX", screenWidthHalf + 50f, 132f, "left", tempOption[2]);
 
-                PrankButton("optionDialogueSpeed", (float)screenWidthHalve + 93f, 38f, "right", true);
-                PrankButton("optionCommandLine", (float)screenWidthHalve + 93f, 70f, "right", true);
+                DrawButton("optionDialogueSpeed", screenWidthHalf + 93f, 38f, "right", true);
+                DrawButton("optionCommandLine", screenWidthHalf + 93f, 70f, "right", true);
             }
             else
             {
-                PrankButton("optionDialogueSpeed", (float)screenWidthHalve + 93f, 70f, "right", true);
-                PrankButton("optionMusic", (float)screenWidthHalve + 50f, 101f, "left", tempOption[1]);
-                PrankButton("optionSFX", (float)screenWidthHalve + 50f, 132f, "left", tempOption[2]);
+                DrawButton("optionDialogueSpeed", screenWidthHalf + 93f, 70f, "right", true);
+                DrawButton("optionMusic", screenWidthHalf + 50f, 101f, "left", tempOption[1]);
+                DrawButton("optionSFX", screenWidthHalf + 50f, 132f, "left", tempOption[2]);
 
             }
             if (isMobileDevice)
             {
-                PrankButton("infoButton", 5f, 5f, "left", true);
+                DrawButton("infoButton", 5f, 5f, "left", true);
             }
             else
             {
-                PrankButton("infoButton", 65, 38f, "left", true);
-                PrankButton("howToPlay", (float)(screenWidth - 67), 38f, "right", true);
+                DrawButton("infoButton", 65, 38f, "left", true);
+                DrawButton("howToPlay", (float)(screenWidth - 67), 38f, "right", true);
             }
-            PrankButton("Ok", (float)screenWidthHalve - 10f, 165f, "right", true);
-            PrankButton("Cancel", (float)screenWidthHalve + 10f, 165f, "left", true);
+            DrawButton("Ok", screenWidthHalf - 10f, 165f, "right", true);
+            DrawButton("Cancel", screenWidthHalf + 10f, 165f, "left", true);
         }
         #endregion
         #region Tutorial 
         else if (menuState["Tutorial"].Equals(true))
         {
-            PrankTutorial();
+            DrawTutorial();
         }
         #endregion
         #region Quit Confirm
         else if(menuState["QuitConfirm"].Equals(true))
         {
-            PrankLabel("quitConfirmLabel", (float)screenWidthHalve, 80f, "center");
-            PrankButton("Yes", (float)screenWidthHalve - 10f, 165f, "right", true);
-            PrankButton("No", (float)screenWidthHalve + 10f, 165f, "left", true);
+            DrawLabel("quitConfirmLabel", screenWidthHalf, 80f, "center");
+            DrawButton("Yes", screenWidthHalf - 10f, 165f, "right", true);
+            DrawButton("No", screenWidthHalf + 10f, 165f, "left", true);
         }
 		#endregion
         #region Cannot Save
         else if(menuState["CannotSave"].Equals(true))
         {
-            PrankLabel("cannotSaveLabel", (float)screenWidthHalve, 80f, "center");
-            PrankButton("Back", (float)screenWidthHalve , 165f, "center", true);
+            DrawLabel("cannotSaveLabel", screenWidthHalf, 80f, "center");
+            DrawButton("Back", screenWidthHalf , 165f, "center", true);
         }
         #endregion
         #region New Game Confirm
         else if (menuState["NewGameConfirm"].Equals(true))
         {
-            PrankLabel("newConfirmLabel", (float)screenWidthHalve, 80f, "center");
-            PrankButton("Yes", (float)screenWidthHalve - 10f, 165f, "right", true);
-            PrankButton("No", (float)screenWidthHalve + 10f, 165f, "left", true);
+            DrawLabel("newConfirmLabel", screenWidthHalf, 80f, "center");
+            DrawButton("Yes", screenWidthHalf - 10f, 165f, "right", true);
+            DrawButton("No", screenWidthHalf + 10f, 165f, "left", true);
         }
         #endregion
         #region Delete Game
         else if (menuState["DeleteConfirm"].Equals(true))
         {
-            PrankLabel("deleteConfirmLabel", (float)screenWidthHalve, 80f, "center");
+            DrawLabel("deleteConfirmLabel", screenWidthHalf, 80f, "center");
             if (!changingState)
             {
                 // The save name box is only drawn when the screen is still. Unlike the buttons, it
                 // would not pick up the slide offset in the way the other elements do.
-                GUI.Box(new Rect(AUx + screenWidthHalve - 150f + MASTER_X, AUy + 120 + MASTER_Y, 300, 32), "\"" + saveGames[deleteID] + "\"");
+                GUI.Box(new Rect(AUx + screenWidthHalf - 150f + MASTER_X, AUy + 120 + MASTER_Y, 300, 32), "\"" + saveGames[deleteID] + "\"");
             }
-            PrankButton("Yes", (float)screenWidthHalve - 10f, 165f, "right", true);
-            PrankButton("No", (float)screenWidthHalve + 10f, 165f, "left", true);
+            DrawButton("Yes", screenWidthHalf - 10f, 165f, "right", true);
+            DrawButton("No", screenWidthHalf + 10f, 165f, "left", true);
         }
         #endregion
         #region Load
         else if (menuState["Load"].Equals(true))
         {
-            PaintPart(buttons, (float) AUx + screenWidthHalve - 148.0f + MASTER_X, (float) AUy + 16f + MASTER_Y, 0.0f, 0.0f, 296.0f, (float)(gridSize * 6));
+            PaintPart(buttons, AUx + screenWidthHalf - 148.0f + MASTER_X, AUy + 16f + MASTER_Y, 0.0f, 0.0f, 296.0f, (float)(gridSize * 6));
 
-            PrankLabel("loadTitle", (float)screenWidthHalve, 12f, "center");
-            PrankButton("Back", (float)screenWidthHalve, 165f, "center", true);
-            PrankListLoad();
+            DrawLabel("loadTitle", screenWidthHalf, 12f, "center");
+            DrawButton("Back", screenWidthHalf, 165f, "center", true);
+            DrawLoadList();
         }
         #endregion
         #region Save
         else if (menuState["Save"].Equals(true))
         {
-            PaintPart(buttons, (float) AUx + screenWidthHalve - 148.0f + MASTER_X, (float) AUy + 16f + MASTER_Y, 0.0f, 0.0f, 296.0f, (float)(gridSize * 6));
+            PaintPart(buttons, AUx + screenWidthHalf - 148.0f + MASTER_X, AUy + 16f + MASTER_Y, 0.0f, 0.0f, 296.0f, (float)(gridSize * 6));
 
-            PrankLabel("saveTitle", (float)screenWidthHalve, 12f, "center");
-            PrankButton("Back", (float)screenWidthHalve, 165f, "center", true);
-            PrankListSave();
+            DrawLabel("saveTitle", screenWidthHalf, 12f, "center");
+            DrawButton("Back", screenWidthHalf, 165f, "center", true);
+            DrawSaveList();
         }
         #endregion
         #region Overwrite Game
         else if(menuState["OverwriteConfirm"].Equals(true))
         {
-            PrankLabel("overwriteConfirmLabel", (float)screenWidthHalve, 80f, "center");
-            PrankButton("Yes", (float)screenWidthHalve - 10f, 165f, "right", true);
-            PrankButton("No", (float)screenWidthHalve + 10f, 165f, "left", true);
+            DrawLabel("overwriteConfirmLabel", screenWidthHalf, 80f, "center");
+            DrawButton("Yes", screenWidthHalf - 10f, 165f, "right", true);
+            DrawButton("No", screenWidthHalf + 10f, 165f, "left", true);
         }
         #endregion
         #region Game Saved
         else if (menuState["GameSaved"].Equals(true))
         {
-            PrankLabel("gamesavedLabel", (float)screenWidthHalve, 80f, "center");
+            DrawLabel("gamesavedLabel", screenWidthHalf, 80f, "center");
             if (!changingState)
             {
-                GUI.Box(new Rect(AUx + screenWidthHalve - 150f + MASTER_X, AUy + 120 + MASTER_Y, 300, 32), "\"" + newSaveName + "\"");
+                GUI.Box(new Rect(AUx + screenWidthHalf - 150f + MASTER_X, AUy + 120 + MASTER_Y, 300, 32), "\"" + newSaveName + "\"");
             }
-            PrankButton("OkSave", (float)screenWidthHalve, 165f, "center", true);
+            DrawButton("OkSave", screenWidthHalf, 165f, "center", true);
         }
         #endregion
         #region About
         else if (menuState["About"].Equals(true))
         {
-            GUI.Box(new Rect(AUx + screenWidthHalve - 150f + MASTER_X, AUy + 20 + MASTER_Y, 300, 160), aboutText);
-            PrankButton("BackInfo", (float)screenWidthHalve, 165f, "center", true);
+            GUI.Box(new Rect(AUx + screenWidthHalf - 150f + MASTER_X, AUy + 20 + MASTER_Y, 300, 160), aboutText);
+            DrawButton("BackInfo", screenWidthHalf, 165f, "center", true);
         }
         #endregion
         #region Loading Screen
@@ -1329,7 +1329,7 @@ public class MainMenuController : MonoBehaviour
     /// (the autosave) never appears in this list. A slot equal to saveGames.Count is the trailing
     /// "new save" slot.
     /// </summary>
-    void PrankListSave()
+    void DrawSaveList()
     {
         // An empty list is given a placeholder autosave entry numbered 0, so the index arithmetic
         // below always has an entry 0.
@@ -1340,10 +1340,10 @@ public class MainMenuController : MonoBehaviour
         }
             
 
-        int buttonInterval = gridSize * 7;
-        int labelTX = gridSize;
-        int targetTAX = gridSize * 7;
-        int targetTAY = buttons.height - gridSize * 4;
+        int buttonWidth = gridSize * 7;
+        int buttonHeight = gridSize;
+        int texAX = gridSize * 7;
+        int texAY = buttons.height - gridSize * 4;
 
         int maxButtons = Mathf.Min(4, saveGames.Count);
 
@@ -1358,9 +1358,9 @@ public class MainMenuController : MonoBehaviour
         {
             for (int i = 1; i <= maxButtons; i++)
             {
-                float buttonX = (float) screenWidthHalve - 130f;
-                float buttonY = buttonBaseY + i * 32;
-                targetTAY = buttons.height - gridSize * 4;
+                float buttonX = screenWidthHalf - 130f;
+                float buttonY = buttonBaseY + i * gridSize;
+                texAY = buttons.height - gridSize * 4;
                
                 int currentIndex = i + listIndex;
 
@@ -1371,12 +1371,12 @@ public class MainMenuController : MonoBehaviour
                 float labelY = buttonY + 4f;
 
                 // The slot being renamed stays pressed even when the mouse leaves it.
-                if ((mouseAt.x >= (buttonX - AUx) * rx && mouseAt.x <= (buttonX - AUx) * rx + buttonInterval * rx && mouseAt.y >= (buttonY - AUy) * ry && mouseAt.y <= (buttonY - AUy) * ry + labelTX * ry) ||
+                if ((mouseAt.x >= (buttonX - AUx) * rx && mouseAt.x <= (buttonX - AUx) * rx + buttonWidth * rx && mouseAt.y >= (buttonY - AUy) * ry && mouseAt.y <= (buttonY - AUy) * ry + buttonHeight * ry) ||
                     (editingSaveName && editID == currentIndex))
                 {
                     if (Input.GetButton("Mouse0") || (editingSaveName && editID == currentIndex))
                     {
-                        targetTAY -= gridSize;
+                        texAY -= gridSize;
                         labelX += 2f;
                         labelY += 2f;
                         editID = currentIndex;
@@ -1406,7 +1406,7 @@ public class MainMenuController : MonoBehaviour
 
                 if ((i + listIndex) < saveGames.Count)
                 {
-                    PaintPart(buttons, buttonX, buttonY, targetTAX, targetTAY, buttonInterval, labelTX);
+                    PaintPart(buttons, buttonX, buttonY, texAX, texAY, buttonWidth, buttonHeight);
                     string nameOfSave = "" + currentIndex.ToString() + ": " + saveGames[i + listIndex].ToString();
                     if (editingSaveName && editID == currentIndex)
                         nameOfSave = newSaveName + "_";
@@ -1426,25 +1426,25 @@ public class MainMenuController : MonoBehaviour
                         string nameOfSave = "-- NEW SAVE --";
                         if (editingSaveName && editID == currentIndex)
                             nameOfSave = newSaveName + "_";
-                        PaintPart(buttons, buttonX, buttonY, targetTAX, targetTAY, buttonInterval, labelTX);
+                        PaintPart(buttons, buttonX, buttonY, texAX, texAY, buttonWidth, buttonHeight);
                             GUI.Label(new Rect(labelX, labelY, 250f, 20f), nameOfSave);
                         atBottom = true;
                     }
                 }
             }
         }
-        PrankButton("scrollUp", (float)screenWidthHalve + 93f, 35f, "left", !atTop);
-        PrankButton("scrollDown", (float)screenWidthHalve + 93f, 100f, "left", !atBottom);
+        DrawButton("scrollUp", screenWidthHalf + 93f, 35f, "left", !atTop);
+        DrawButton("scrollDown", screenWidthHalf + 93f, 100f, "left", !atBottom);
     }
 
     /// <summary>
     /// Draws up to four loadable saves, starting at listIndex, with entry 0 included. Every entry
     /// except 0 gets a delete button whose name carries its index.
     /// </summary>
-    void PrankListLoad()
+    void DrawLoadList()
     {
-        int labelTX = gridSize;
-        int interval = (gridSize * 7);
+        int buttonHeight = gridSize;
+        int texAX = (gridSize * 7);
 
         int maxButtons = Mathf.Min(4, saveGames.Count);
 
@@ -1462,29 +1462,29 @@ public class MainMenuController : MonoBehaviour
                 if ((i + listIndex) < saveGames.Count)
                 {
                     int currentIndex = i + listIndex;
-                    float buttonX = screenWidthHalve - 130f;
+                    float buttonX = screenWidthHalf - 130f;
                     // Rows are 32 units apart, starting at y = 35.
-                    float buttonY = heightOfFirst + i * 32;
+                    float buttonY = heightOfFirst + i * gridSize;
 
                     buttonX = AUx + buttonX + MASTER_X;
                     buttonY = AUy + buttonY + MASTER_Y;
 
-                    int labelTAY = buttons.height - gridSize * 6;
-                    int labelWidth = gridSize * 6 - 16;
+                    int texAY = buttons.height - gridSize * 6;
+                    int buttonWidth = gridSize * 6 - 16;
                     if (currentIndex != 0)
                         // delete button
-                        PrankButton("deleteSave" + currentIndex.ToString(), (float)screenWidthHalve + 46f, buttonY - AUy, "left", true);
+                        DrawButton("deleteSave" + currentIndex.ToString(), screenWidthHalf + 46f, buttonY - AUy, "left", true);
                     
                     
 
                     float labelX = buttonX + 12f;
                     float labelY = buttonY + 4f;
 
-                    if (mouseAt.x >= (buttonX - AUx) * rx && mouseAt.x <= (buttonX - AUx) * rx + labelWidth * rx && mouseAt.y >= (buttonY - AUy) * ry && mouseAt.y <= (buttonY - AUy) * ry + labelTX * ry)
+                    if (mouseAt.x >= (buttonX - AUx) * rx && mouseAt.x <= (buttonX - AUx) * rx + buttonWidth * rx && mouseAt.y >= (buttonY - AUy) * ry && mouseAt.y <= (buttonY - AUy) * ry + buttonHeight * ry)
                     {
                         if (Input.GetButton("Mouse0"))
                         {
-                            labelTAY -= gridSize;
+                            texAY -= gridSize;
                             labelX += 2f;
                             labelY += 2f;
                         }
@@ -1501,7 +1501,7 @@ public class MainMenuController : MonoBehaviour
                             }
                         }
                     }
-                    PaintPart(buttons, buttonX, buttonY, interval, labelTAY, labelWidth, labelTX);
+                    PaintPart(buttons, buttonX, buttonY, texAX, texAY, buttonWidth, buttonHeight);
                     string nameOfSave = "" + currentIndex.ToString() + ": " + saveGames[currentIndex].ToString();
                     if (currentIndex <= 0)
                         nameOfSave = "" + saveGames[currentIndex].ToString();
@@ -1520,8 +1520,8 @@ public class MainMenuController : MonoBehaviour
             }
         }
 
-        PrankButton("scrollUp", (float)screenWidthHalve + 93f, 35f, "left", !atTop);
-        PrankButton("scrollDown", (float)screenWidthHalve + 93f, 100f, "left", !atBottom);
+        DrawButton("scrollUp", screenWidthHalf + 93f, 35f, "left", !atTop);
+        DrawButton("scrollDown", screenWidthHalf + 93f, 100f, "left", !atBottom);
     }
     /// <summary>
     /// Shows the publisher logo for 0..3 s, the developer logo for 3..6 s, then the title art. The
@@ -1532,18 +1532,18 @@ public class MainMenuController : MonoBehaviour
         if (timeSinceStart < 3f)
         {
 
-            GUI.DrawTexture(new Rect(AUx + screenWidthHalve - 160f, AUy, 320f, 200f), publisherLogo);
+            GUI.DrawTexture(new Rect(AUx + screenWidthHalf - 160f, AUy, screenWidth, screenHeight), publisherLogo);
                 
         }
         else if (timeSinceStart < 6f)
         {
-            GUI.DrawTexture(new Rect(AUx + screenWidthHalve - 160f, AUy, 320f, 200f), developerLogo);
+            GUI.DrawTexture(new Rect(AUx + screenWidthHalf - 160f, AUy, screenWidth, screenHeight), developerLogo);
         }
         else
         {
 
             GUI.DrawTexture(new Rect(AUx, AUy, screenWidth, screenHeight), backgroundTexture);
-            PrankLabel("gameLogo", (float)screenWidthHalve, 20f, "center");
+            DrawLabel("gameLogo", screenWidthHalf, 20f, "center");
         }
         // The logo sound starts at 5.75 s, slightly before the title art appears at 6 s. The flag
         // makes it play once.
@@ -1687,9 +1687,9 @@ public class MainMenuController : MonoBehaviour
             }
         }
 
-        void MuteMusic(bool val)
+        void MuteMusic(bool mute)
         {
-            if (val)
+            if (mute)
                 audio.Stop();
             else
                 audio.Play();
@@ -1732,14 +1732,14 @@ public class MainMenuController : MonoBehaviour
         /// the top edge and columns are set by texOffset. The Next button's caption cell moves with
         /// tutorialState.
         /// </summary>
-        void PrankTutorial()
+        void DrawTutorial()
         {
-            PaintPart(buttons, (float) AUx + screenWidthHalve - 148.0f, (float) AUy + 16f, 0.0f, 0.0f, 296.0f, (float)(gridSize * 6));
+            PaintPart(buttons, AUx + screenWidthHalf - 148.0f, AUy + 16f, 0.0f, 0.0f, 296.0f, (float)(gridSize * 6));
             
             //NextButton
             int width = wideButtonWidth;
             int height = gridSize;
-            float NextX = screenWidthHalve - ((float)width * 0.5f);
+            float NextX = screenWidthHalf - ((float)width * 0.5f);
             float NextY = 165f;
             
             int texAX = 0;
@@ -1751,7 +1751,7 @@ public class MainMenuController : MonoBehaviour
             int texTutY = tutorialTexts.height;
 
 
-            float texTutX = screenWidthHalve - ((float)texTutWidth * 0.5f);
+            float texTutX = screenWidthHalf - ((float)texTutWidth * 0.5f);
             
             float texTutStart = 22f;
             
@@ -1818,25 +1818,25 @@ public class MainMenuController : MonoBehaviour
                 }
             }
 
-            PaintPart(tutorialTexts, (float) AUx + texTutX, (float) AUy + texTutStart, (float) texOffset, (float) texTutY, (float) texTutWidth, (float) texTutHeight);
+            PaintPart(tutorialTexts, AUx + texTutX, AUy + texTutStart, (float) texOffset, (float) texTutY, (float) texTutWidth, (float) texTutHeight);
             
-            PaintPart(buttons, (float) AUx + NextX, (float) AUy + NextY, (float) texAX, (float) texAY, (float) width,(float) height);
-            PaintPart(buttonTexts, (float) AUx + NextX, (float) AUy + NextY, (float) gridSize * 6, (float) (buttonTexts.height - gridSize * (7+tutorialState)), (float) gridSize * 3, (float) gridSize);
+            PaintPart(buttons, AUx + NextX, AUy + NextY, (float) texAX, (float) texAY, (float) width,(float) height);
+            PaintPart(buttonTexts, AUx + NextX, AUy + NextY, (float) gridSize * 6, (float) (buttonTexts.height - gridSize * (7+tutorialState)), (float) gridSize * 3, (float) gridSize);
         }
-        void PrankButton(string name, float x, float y, string alignment, bool isActive)
+        void DrawButton(string name, float x, float y, string alignment, bool isActive)
         {
-            PrankButton(name, x, y, alignment, isActive, true);
+            DrawButton(name, x, y, alignment, isActive, true);
         }
-        void PrankButton(string name, float x, float y, bool isActive)
+        void DrawButton(string name, float x, float y, bool isActive)
         {
-            PrankButton(name, x, y, "left", isActive,true);
+            DrawButton(name, x, y, "left", isActive,true);
         }
 
         /// <summary>
         /// Maps a button name to its frame type, which sets the width and row in the buttons sheet.
         /// Every name containing "deleteSave" uses the tiny frame.
         /// </summary>
-        void PrankButton(string name, float x, float y, string alignment, bool isActive, bool direction)
+        void DrawButton(string name, float x, float y, string alignment, bool isActive, bool direction)
         {
             string type = "wide";
 
@@ -1908,7 +1908,7 @@ public class MainMenuController : MonoBehaviour
         /// in 32-unit steps, and the x position is shifted by alignment before the slide offset is
         /// added.
         /// </summary>
-        void PrankLabel(string name, float x, float y, string alignment)
+        void DrawLabel(string name, float x, float y, string alignment)
         {
             int labelTX = gridSize * 5;
             int labelTAY = 0;
@@ -2006,7 +2006,7 @@ public class MainMenuController : MonoBehaviour
             x += MASTER_X;
             y += MASTER_Y;
 
-            PaintPart(buttonTexts, (float) AUx + x, (float) AUy + y, (float) labelTX, (float) labelTAY, (float) labelWidth,(float) labelHeight);
+            PaintPart(buttonTexts, AUx + x, AUy + y, (float) labelTX, (float) labelTAY, (float) labelWidth,(float) labelHeight);
         }
 
         /// <summary>
@@ -2014,7 +2014,7 @@ public class MainMenuController : MonoBehaviour
         /// textFunction for screen changes, textOption for settings, or scrollDirection for the
         /// list.
         /// </summary>
-        void ButtonGraphics(float x, float y, string type, string text, string alignment, bool isActive, bool direction)
+        void ButtonGraphics(float x, float y, string type, string name, string alignment, bool isActive, bool direction)
         {
             int width = gridSize;
             int height = gridSize;
@@ -2077,10 +2077,10 @@ public class MainMenuController : MonoBehaviour
             string textOption = "";
             string scrollDirection = "";
 
-            bool canBack = false;
-            bool scrollSliders = false;
+            bool saveOptions = false;
+            bool isScrollButton = false;
 
-            switch (text)
+            switch (name)
             {
                 case "newGame":
                     {
@@ -2216,7 +2216,7 @@ public class MainMenuController : MonoBehaviour
                         
                         texWidth = gridSize * 3;
                         
-                        canBack = true;
+                        saveOptions = true;
                         textFunction = "Main";
                         break;
                     } 
@@ -2281,13 +2281,13 @@ public class MainMenuController : MonoBehaviour
                     }
                 case "scrollUp":
                     {
-                        scrollSliders = true;
+                        isScrollButton = true;
                         scrollDirection = "up";
                         break;
                     }
                 case "scrollDown":
                     {
-                        scrollSliders = true;
+                        isScrollButton = true;
                         scrollDirection = "down";
                         break;
                     }
@@ -2295,7 +2295,7 @@ public class MainMenuController : MonoBehaviour
 
             // Delete buttons are named "deleteSave" followed by the entry index. The click handler
             // reads the index back from the text after those 10 characters.
-            if (text.Contains("deleteSave"))
+            if (name.Contains("deleteSave"))
             {
                 texY = buttonTexts.height - (gridSize * 14);
                 texX = gridSize * 4;
@@ -2307,9 +2307,9 @@ public class MainMenuController : MonoBehaviour
             // = 128. Checkboxes instead use column 64 to show the unchecked look.
             if (!isActive)
             {
-                if (text == "continue")
+                if (name == "continue")
                     texY -= gridSize;
-                else if (text == "newGame")
+                else if (name == "newGame")
                 {
                     texY += gridSize;
                     texX += gridSize * 3;
@@ -2325,7 +2325,7 @@ public class MainMenuController : MonoBehaviour
 
             // Yes and No are shared by all confirm screens. Yes acts according to currentState,
             // and No returns to the screen the confirm was opened from.
-            if (text == "Yes")
+            if (name == "Yes")
             {
                 if (currentState == "QuitConfirm")
                     textFunction = "ExitTheGame";
@@ -2336,7 +2336,7 @@ public class MainMenuController : MonoBehaviour
                 else if (currentState == "NewGameConfirm")
                     textFunction = "NewGameOnTheFly";
             }
-            else if (text == "No")
+            else if (name == "No")
             {
                 textFunction = previousState;
             }
@@ -2423,8 +2423,7 @@ public class MainMenuController : MonoBehaviour
                                     else if (textFunction == "DeleteConfirm")
                                     {
                                         // "deleteSave" is 10 characters, so "deleteSave3" gives 3.
-                                        string theNumber = text.Substring(10, text.Length - 10);
-                                        deleteID = int.Parse(theNumber);
+                                        deleteID = int.Parse(name.Substring(10, name.Length - 10));
                                         ChangeMenuState(textFunction);
                                     }
                                     else if (textFunction == "Save")
@@ -2433,17 +2432,17 @@ public class MainMenuController : MonoBehaviour
                                         // screen fades and open dialogs.
                                         if (ScriptManager._sm._insideCutscene || MainScript.instance._rm.inventoryCloseUpOpen || MainScript.instance._fToB.fadeIn || MainScript.instance._fToB.wait || MainScript.instance._fToB.fadeOut || GBV._GBV._gui.showingDialogs)
                                         {
-                                            ChangeMenuState("CannotSave", canBack);
+                                            ChangeMenuState("CannotSave", saveOptions);
                                         }
                                         else
                                         {
-                                            ChangeMenuState("Save", canBack);
+                                            ChangeMenuState("Save", saveOptions);
                                         }
                                             
                                     }
                                     else
                                     {
-                                        ChangeMenuState(textFunction, canBack);
+                                        ChangeMenuState(textFunction, saveOptions);
                                     }
                                 }
                                 else if (textOption != "")
@@ -2465,7 +2464,7 @@ public class MainMenuController : MonoBehaviour
 
             PaintPart(buttons, x, y, (float)texAX, (float)texAY, (float)width, (float)height);
 
-            if(!scrollSliders)
+            if(!isScrollButton)
                 PaintPart(buttonTexts, x, y, (float)texX, (float)texY, (float)texWidth, (float)texHeight);
             
         }
@@ -2639,8 +2638,8 @@ public class MainMenuController : MonoBehaviour
         {
             if (!Event.current.type.Equals(EventType.Repaint))
                 return;
-            Rect momo = NormalizedRect(tx, ty, width, height,(float) tex.width);
-            Graphics.DrawTexture(new Rect(x,y,width,height),tex,momo,0,0,0,0,currentMaterial);
+            Rect uvRect = NormalizedRect(tx, ty, width, height,(float) tex.width);
+            Graphics.DrawTexture(new Rect(x,y,width,height),tex,uvRect,0,0,0,0,currentMaterial);
         }
 
         private void PaintPartScaled(Texture tex, float x, float y, float tx, float ty, float width, float height, float scale)
@@ -2648,8 +2647,8 @@ public class MainMenuController : MonoBehaviour
             if (!Event.current.type.Equals(EventType.Repaint))
                 return;
 
-            Rect momo = NormalizedRect(tx, ty, width, height,(float) tex.width);
-            Graphics.DrawTexture(new Rect(x,y,width * scale,height * scale),tex,momo,0,0,0,0,currentMaterial);
+            Rect uvRect = NormalizedRect(tx, ty, width, height,(float) tex.width);
+            Graphics.DrawTexture(new Rect(x,y,width * scale,height * scale),tex,uvRect,0,0,0,0,currentMaterial);
 
         }
 
@@ -2657,8 +2656,8 @@ public class MainMenuController : MonoBehaviour
         {
             if (!Event.current.type.Equals(EventType.Repaint))
                 return;
-            Rect momo = NormalizedRect(tx, ty, width, height,(float) tex.width);
-            Graphics.DrawTexture(new Rect(x,y,width,height),tex,momo,0,0,0,0,texColor,currentMaterial);
+            Rect uvRect = NormalizedRect(tx, ty, width, height,(float) tex.width);
+            Graphics.DrawTexture(new Rect(x,y,width,height),tex,uvRect,0,0,0,0,texColor,currentMaterial);
         }
 
         private void PaintPartColoredScaled(Texture tex, float x, float y, float tx, float ty, float width, float height, float scale, Color texColor)
@@ -2666,8 +2665,8 @@ public class MainMenuController : MonoBehaviour
             if (!Event.current.type.Equals(EventType.Repaint))
                 return;
 
-            Rect momo = NormalizedRect(tx, ty, width, height, (float)tex.width);
-            Graphics.DrawTexture(new Rect(x, y, width * scale, height * scale), tex,momo,0,0,0,0,texColor,currentMaterial);
+            Rect uvRect = NormalizedRect(tx, ty, width, height, (float)tex.width);
+            Graphics.DrawTexture(new Rect(x, y, width * scale, height * scale), tex,uvRect,0,0,0,0,texColor,currentMaterial);
 
         }
     #endregion
