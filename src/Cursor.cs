@@ -41,7 +41,7 @@ public class Cursor : BaseObjectClass
         KICK,
         EMPTY_CURSOR
     }
-	private float counter = -1f;
+	private float highlightTimer = -1f;
 	private bool cursorEnabled = false;
     public static Cursor realInstance;
     public static bool onlyCursor;
@@ -113,7 +113,7 @@ public class Cursor : BaseObjectClass
         }
         mySprite.DirtyStart();
         
-        _roomBorderX = (float)width;
+        _roomBorderX = width;
 
         SetAppearance(Appearance.DEFAULT_CURSOR);
         SetMobileAppearance(MobileAppearance.DEFAULT_CURSOR);
@@ -179,7 +179,7 @@ public class Cursor : BaseObjectClass
         }
 
         //private mobile cursor values
-        float visibleDelay = 3f;
+        float fadeGrowthFactor = 3f;
         float cursorSize = 30f;
         float cursorMobileMultiplier = 1f;
 
@@ -241,7 +241,7 @@ public class Cursor : BaseObjectClass
                 {
                     // The fading cursor grows linearly as phase * 3: 1.5 at the start, rising 15
                     // per second while alpha drops 1.5 per second.
-                    sinusOutput = mobileSinStart * visibleDelay;
+                    sinusOutput = mobileSinStart * fadeGrowthFactor;
                 }
                 else
                 {
@@ -300,7 +300,7 @@ public class Cursor : BaseObjectClass
                 float sinusOutput;
                 if (fadingMobileCursor)
                 {
-                    sinusOutput = mobileSinStart * visibleDelay;
+                    sinusOutput = mobileSinStart * fadeGrowthFactor;
                 }
                 else
                 {
@@ -404,7 +404,7 @@ public class Cursor : BaseObjectClass
 		{
 			if(!GBV._GBV.isHiccupPassedOut && RoomManager.ActiveRoom == 13)
 			{
-				HickUpNotPassedOutUpdateCall();
+				HiccupNotPassedOutUpdateCall();
 				return;
 			}
 			
@@ -1028,7 +1028,7 @@ public class Cursor : BaseObjectClass
                         else if (o[0] == -1 && o[1] != -1 && o[2] == -1 && o[5] == 1) //custom command on object
                         {
                             int objectType = 3;
-                            int theAction = 8;
+                            int theAction = RoomScriptBase.USE;
                             GBV._GBV._rm.BroadcastMessage("ActionType", theAction);
                             GBV._GBV._rm.BroadcastMessage("ObjectType", objectType);
                             GBV._GBV._rm.BroadcastMessage("UseInvO", o[3]);
@@ -1037,7 +1037,7 @@ public class Cursor : BaseObjectClass
                         else if (o[0] == -1 && o[1] != -1 && o[3] != -1 && o[4] == 1) //custom command on hotspot
                         {
                             int objectType = 1;
-                            int theAction = 8;
+                            int theAction = RoomScriptBase.USE;
                             GBV._GBV._rm.BroadcastMessage("ActionType", theAction);
                             GBV._GBV._rm.BroadcastMessage("ObjectType", objectType);
                             GBV._GBV._rm.BroadcastMessage("UseInvH", o[3]);
@@ -1046,7 +1046,7 @@ public class Cursor : BaseObjectClass
                         else if (o[0] == -1 && o[1] != -1 && o[3] != -1 && o[6] == 1) //custom command in character
                         {
                             int objectType = 2;
-                            int theAction = 8;
+                            int theAction = RoomScriptBase.USE;
                             GBV._GBV.gameObject.BroadcastMessage("ActionType", theAction);
                             GBV._GBV.gameObject.BroadcastMessage("ObjectType", objectType);
                             GBV._GBV.gameObject.BroadcastMessage(getCharacter(o[3]).name + "_UseInv");
@@ -1081,9 +1081,9 @@ public class Cursor : BaseObjectClass
                         }
 
                         //Let this character/hotspot/item/object know that it wasn't clicked
-                        int objectType = 0;
-                        GBV._GBV.gameObject.BroadcastMessage("ActionType", objectType);
-                        GBV._GBV._rm.getCurrentRoom().BroadcastMessage("ActionType", objectType);
+                        int theAction = 0;
+                        GBV._GBV.gameObject.BroadcastMessage("ActionType", theAction);
+                        GBV._GBV._rm.getCurrentRoom().BroadcastMessage("ActionType", theAction);
 
                         if (MainScript.instance.festerStartedInside == true)
                         {
@@ -1109,7 +1109,7 @@ public class Cursor : BaseObjectClass
 		else if(GBV._GBV._rm.inventoryCloseUpOpen)
 		{ CloseUpUpdateCall(); }
         else if(!GBV._GBV.isHiccupPassedOut)
-        { HickUpNotPassedOutUpdateCall(); }
+        { HiccupNotPassedOutUpdateCall(); }
 
         // On mobile the desktop sprite renderer is forced off every frame, whichever path ran
         // above.
@@ -1123,7 +1123,7 @@ public class Cursor : BaseObjectClass
 	/// This mirrors the main update for room 13 while isHiccupPassedOut is false. Walk-to targets
 	/// send noNeedToGetUp instead of walking, and an empty play-area click never moves the player.
 	/// </summary>
-	private void HickUpNotPassedOutUpdateCall()
+	private void HiccupNotPassedOutUpdateCall()
 	{
         //CLICKS
         if (MainMenuController.instance.isMobileDevice)
@@ -1685,7 +1685,7 @@ public class Cursor : BaseObjectClass
                     else if (o[0] == -1 && o[1] != -1 && o[2] == -1 && o[5] == 1) //custom command on object
                     {
                         int objectType = 3;
-                        int theAction = 8;
+                        int theAction = RoomScriptBase.USE;
                         GBV._GBV._rm.BroadcastMessage("ActionType", theAction);
                         GBV._GBV._rm.BroadcastMessage("ObjectType", objectType);
                         GBV._GBV._rm.BroadcastMessage("UseInvO", o[3]);
@@ -1694,7 +1694,7 @@ public class Cursor : BaseObjectClass
                     else if (o[0] == -1 && o[1] != -1 && o[3] != -1 && o[4] == 1) //custom command on hotspot
                     {
                         int objectType = 1;
-                        int theAction = 8;
+                        int theAction = RoomScriptBase.USE;
                         GBV._GBV._rm.BroadcastMessage("ActionType", theAction);
                         GBV._GBV._rm.BroadcastMessage("ObjectType", objectType);
                         GBV._GBV._rm.BroadcastMessage("UseInvH", o[3]);
@@ -1703,7 +1703,7 @@ public class Cursor : BaseObjectClass
                     else if (o[0] == -1 && o[1] != -1 && o[3] != -1 && o[6] == 1) //custom command in character
                     {
                         int objectType = 2;
-                        int theAction = 8;
+                        int theAction = RoomScriptBase.USE;
                         GBV._GBV.gameObject.BroadcastMessage("ActionType", theAction);
                         GBV._GBV.gameObject.BroadcastMessage("ObjectType", objectType);
                         GBV._GBV.gameObject.BroadcastMessage(getCharacter(o[3]).name + "_UseInv");
@@ -2492,7 +2492,7 @@ public class Cursor : BaseObjectClass
                     else if (o[0] == -1 && o[1] != -1 && o[2] == -1 && o[5] == 1) //custom command on object
                     {
                         int objectType = 3;
-                        int theAction = 8;
+                        int theAction = RoomScriptBase.USE;
                         GBV._GBV._rm.getCurrentRoom().BroadcastMessage("ActionType", theAction);
                         GBV._GBV._rm.getCurrentRoom().BroadcastMessage("ObjectType", objectType);
                         GBV._GBV._rm.getCurrentRoom().BroadcastMessage("UseInvO", o[3]);
@@ -2501,7 +2501,7 @@ public class Cursor : BaseObjectClass
                     else if (o[0] == -1 && o[1] != -1 && o[3] != -1 && o[4] == 1) //custom command on hotspot
                     {
                         int objectType = 1;
-                        int theAction = 8;
+                        int theAction = RoomScriptBase.USE;
                         GBV._GBV._rm.getCurrentRoom().BroadcastMessage("ActionType", theAction);
                         GBV._GBV._rm.getCurrentRoom().BroadcastMessage("ObjectType", objectType);
                         GBV._GBV._rm.getCurrentRoom().BroadcastMessage("UseInvH", o[3]);
@@ -2510,7 +2510,7 @@ public class Cursor : BaseObjectClass
                     else if (o[0] == -1 && o[1] != -1 && o[3] != -1 && o[6] == 1) //custom command in character
                     {
                         int objectType = 2;
-                        int theAction = 8;
+                        int theAction = RoomScriptBase.USE;
                         GBV._GBV.gameObject.BroadcastMessage("ActionType", theAction);
                         GBV._GBV.gameObject.BroadcastMessage("ObjectType", objectType);
                         GBV._GBV.gameObject.BroadcastMessage(getCharacter(o[3]).name + "_UseInv");
@@ -2608,15 +2608,15 @@ public class Cursor : BaseObjectClass
     {
         int act = -1;
         int target = -1;
-        int j = -1;
+        int hoveredItemId = -1;
         int pHotspot = -1;
         int pObject = -1;
-        int h = -1;
+        int selectedItemId = -1;
         int pCharacter = -1;
         int pAction = -1;
         bool highlight = false;
         bool sayDefault = false;
-        bool highlightFromConnect = false;
+        bool highlightTimerRunning = false;
 
         // saved lets the previous text be restored while the post-click highlight is running, so
         // the action line does not flicker to a new target.
@@ -2630,12 +2630,12 @@ public class Cursor : BaseObjectClass
         //handle command highlight
         if (MainMenuController.instance.isMobileDevice)
         {
-            // counter states: -1 means idle, -2 means armed by a click, and a positive value is
+            // highlightTimer states: -1 means idle, -2 means armed by a click, and a positive value is
             // the remaining highlight time in seconds. Mobile arms on release and desktop on
             // press, matching the click handling.
             if (Input.GetButtonUp("Mouse0") || Input.GetButtonUp("Mouse1"))
             {
-                counter = -2;
+                highlightTimer = -2;
                 _font.topColor = actionColor;
                 _font.botColor = actionColor;
             }
@@ -2644,7 +2644,7 @@ public class Cursor : BaseObjectClass
         {
             if (Input.GetButtonDown("Mouse0") || Input.GetButtonDown("Mouse1"))
             {
-                counter = -2;
+                highlightTimer = -2;
                 _font.topColor = actionColor;
                 _font.botColor = actionColor;
             }
@@ -2652,21 +2652,21 @@ public class Cursor : BaseObjectClass
         // While the player walks after a click, the line is highlighted for 0.15 s.
         if (GBV.cEgo.Moving) //if fester is walking
         {
-            if (counter < -1)
+            if (highlightTimer < -1)
             {
-                counter = 0.15f;
+                highlightTimer = 0.15f;
                 _font.topColor = actionColorHighlight;
                 _font.botColor = actionColorHighlight;
             }
         }
         // Once the timer runs out the colour returns to normal. While it runs, the saved text is
         // kept.
-        if (counter >= 0)
+        if (highlightTimer >= 0)
         {
-            counter -= Time.deltaTime;
-            if (counter <= 0)
+            highlightTimer -= Time.deltaTime;
+            if (highlightTimer <= 0)
             {
-                counter = -1;
+                highlightTimer = -1;
                 _font.topColor = actionColor;
                 _font.botColor = actionColor;
             }
@@ -2674,7 +2674,7 @@ public class Cursor : BaseObjectClass
             {
                 _font.topColor = actionColorHighlight;
                 _font.botColor = actionColorHighlight;
-                highlightFromConnect = true;
+                highlightTimerRunning = true;
             }
         }
         // A release frame skips the script check, so the click that queued a script can still be
@@ -2684,16 +2684,16 @@ public class Cursor : BaseObjectClass
             {
                 _font.topColor = actionColorHighlight;
                 _font.botColor = actionColorHighlight;
-                object[] checkHotShit = checkHotspots();
-                if (checkHotShit != null)
+                object[] hoveredTarget = checkHotspots();
+                if (hoveredTarget != null)
                 {
                     if (!MainMenuController.instance.isMobileDevice)
                     {
-                        SetAppearance((Appearance)checkHotShit[3]);
+                        SetAppearance((Appearance)hoveredTarget[3]);
                     }
                     else
                     {
-                        SetMobileAppearance((MobileAppearance)checkHotShit[4]);
+                        SetMobileAppearance((MobileAppearance)hoveredTarget[4]);
                     }
                 }
                 else
@@ -2711,12 +2711,12 @@ public class Cursor : BaseObjectClass
                 // targeted" path; only the cursor shape and the highlight colour are updated.
                 return null;
             }
-        // counter stays at -1 while walking, so that one click gives only one highlight.
-        if (counter < 0)
+        // highlightTimer stays at -1 while walking, so that one click gives only one highlight.
+        if (highlightTimer < 0)
         {
             if (!GBV.cEgo.Moving)
             {
-                counter = -2;
+                highlightTimer = -2;
             }
 
             _font.topColor = actionColor;
@@ -2726,39 +2726,39 @@ public class Cursor : BaseObjectClass
 
 		if(_gui._selectedItem != null) //command + selected
 		{
-			h = _gui._selectedItem.ID;
+			selectedItemId = _gui._selectedItem.ID;
 			pAction = 0;
-			string temp = string.Empty;
+			string joinWord = string.Empty;
 			// Only "Give" and "Use" get a joining word ("to", "with"). Other commands join with an
 			// empty word, which leaves a double space.
 			if(_gui._command.name == "Give")
 			{
-				temp = "to";
+				joinWord = "to";
 			}
 			else if(_gui._command.name == "Use")
 			{
-				temp = "with";
+				joinWord = "with";
 			}
-			if(_gui._hooverItem != null)
+			if(_gui._hoverItem != null)
 			{
 				// Hovering the selected item itself gives no target, so nothing is returned for
 				// that click.
-				if(_gui._selectedItem.description != _gui._hooverItem.description)
+				if(_gui._selectedItem.description != _gui._hoverItem.description)
 				{
-					saying = _gui._command.command + " " + _gui._selectedItem.description + " " + temp + " " + _gui._hooverItem.description;
-					j = _gui._hooverItem.ID; // ID
+					saying = _gui._command.command + " " + _gui._selectedItem.description + " " + joinWord + " " + _gui._hoverItem.description;
+					hoveredItemId = _gui._hoverItem.ID; // ID
 					act = _gui._command.mode;
 					highlight = true;
 				}
 				else
 				{
-					saying = _gui._command.name + " " + _gui._selectedItem.description + " " + temp;
+					saying = _gui._command.name + " " + _gui._selectedItem.description + " " + joinWord;
 				}
 				sayDefault = true;
 			}
-			else if(_gui._hooverCommand != null)
+			else if(_gui._hoverCommand != null)
 			{
-				saying = _gui._command.command + " " + _gui._selectedItem.description + " " + temp;
+				saying = _gui._command.command + " " + _gui._selectedItem.description + " " + joinWord;
 				sayDefault = true;
 			}
 			else
@@ -2770,10 +2770,9 @@ public class Cursor : BaseObjectClass
 					// Text after '>' is a command hint and is cut off before display.
 					if(saySomething.Contains(">"))
 					{
-						int index = saySomething.IndexOf('>');
-						saySomething = saySomething.Remove(index);
+						saySomething = saySomething.Remove(saySomething.IndexOf('>'));
 					}
-					saying = _gui._command.command + " " + _gui._selectedItem.description + " " + temp + " " + saySomething;
+					saying = _gui._command.command + " " + _gui._selectedItem.description + " " + joinWord + " " + saySomething;
 
 					if(((string)inSpot[2]).Equals("hotspot"))
 					{
@@ -2795,13 +2794,13 @@ public class Cursor : BaseObjectClass
 				else
 				{
 					sayDefault = true;
-					saying = _gui._command.command + " " + _gui._selectedItem.description + " " + temp;
+					saying = _gui._command.command + " " + _gui._selectedItem.description + " " + joinWord;
 				}
 			}
 		}
 		else
 		{
-			if(_gui._hooverItem != null)  //command + item
+			if(_gui._hoverItem != null)  //command + item
 			{
                 if (_gui._command.command == "Walk to")
                 {
@@ -2810,34 +2809,34 @@ public class Cursor : BaseObjectClass
                         // In "Walk to" mode a hovered inventory item reads and acts as "Look at".
                         // act and pAction are both 1. The room check keeps the map room out of
                         // this branch.
-                        saying = UnityEngine.GameObject.Find("LookAt").GetComponent<CommandItem>().command + " " + _gui._hooverItem.description;     //Look at + item (the look at thing is to get "look at item" instad of "walk to item" because it is so fast
-                        j = _gui._hooverItem.ID;
+                        saying = UnityEngine.GameObject.Find("LookAt").GetComponent<CommandItem>().command + " " + _gui._hoverItem.description;     //Look at + item (the look at thing is to get "look at item" instad of "walk to item" because it is so fast
+                        hoveredItemId = _gui._hoverItem.ID;
                         highlight = true;
                         act = 1;
                         pAction = 1;
-                        secondarySay = "Look at " + _gui._hooverItem.description;
+                        secondarySay = "Look at " + _gui._hoverItem.description;
                         lastCommandHighlighted = true;
                         _gui.highlightCommand("Look at");
                     }
                 }
                 else if (_gui._command.command == "Pick up")
                 {
-                    j = _gui._hooverItem.ID;
+                    hoveredItemId = _gui._hoverItem.ID;
                     highlight = true;
                     act = _gui._command.mode;
                     lastCommandHighlighted = true;
                 }
                 else
                 {
-                    saying = _gui._command.command + " " + _gui._hooverItem.description;
+                    saying = _gui._command.command + " " + _gui._hoverItem.description;
                     highlight = true;
                     act = _gui._command.mode;
-                    j = _gui._hooverItem.ID;
+                    hoveredItemId = _gui._hoverItem.ID;
                     lastCommandHighlighted = true;
                     sayDefault = true;
                 }
 			}
-			else if(_gui._hooverCommand != null)  //command
+			else if(_gui._hoverCommand != null)  //command
 			{
 				saying = _gui._command.command;
 				sayDefault = true;
@@ -3029,7 +3028,7 @@ public class Cursor : BaseObjectClass
 		}
 		
 		//force the old saying if script is running
-		if(highlightFromConnect)
+		if(highlightTimerRunning)
 		{
 			saying = saved;
 		}
@@ -3043,20 +3042,20 @@ public class Cursor : BaseObjectClass
 		{
 			int[] returnInt = new int[8];
 			returnInt[0] = act;
-			returnInt[1] = h;
-			returnInt[2] = j;
+			returnInt[1] = selectedItemId;
+			returnInt[2] = hoveredItemId;
 			returnInt[3] = target;
 			returnInt[4] = pHotspot;
 			returnInt[5] = pObject;
 			returnInt[6] = pCharacter;
 			returnInt[7] = pAction;
 
-            //check if counter for highlight in command line is set
+            //check if highlightTimer for highlight in command line is set
             if (MainMenuController.instance.isMobileDevice)
             {
                 if (Input.GetButtonUp("Mouse0") || Input.GetButtonUp("Mouse1"))
                 {
-                    counter = 0.15f;
+                    highlightTimer = 0.15f;
                     _font.topColor = actionColorHighlight;
                     _font.botColor = actionColorHighlight;
                 }
@@ -3065,7 +3064,7 @@ public class Cursor : BaseObjectClass
             {
                 if (Input.GetButtonDown("Mouse0") || Input.GetButtonDown("Mouse1"))
                 {
-                    counter = 0.15f;
+                    highlightTimer = 0.15f;
                     _font.topColor = actionColorHighlight;
                     _font.botColor = actionColorHighlight;
                 }
@@ -3100,7 +3099,7 @@ public class Cursor : BaseObjectClass
 	{
 		GameObject[] chars = GameObject.FindGameObjectsWithTag("character");
 		GameObject[] objs = GameObject.FindGameObjectsWithTag("object");
-		Hotspot[] hotSpots = GBV._GBV._rm.GetComponent<RoomManager>().getCurrentRoom().GetComponentsInChildren<Hotspot>();
+		Hotspot[] hotSpots = GBV._GBV._rm.getCurrentRoom().GetComponentsInChildren<Hotspot>();
 		object[] things = new object[5];
 		
 		// Positions are cut to whole units before hit testing.
@@ -3191,23 +3190,23 @@ public class Cursor : BaseObjectClass
 
     private object[] Room22CheckHotSpot()
     {
-        Object_o[] occ = GBV._GBV._rm._inventoryCloseUp.GetComponentsInChildren<Object_o>();
+        Object_o[] closeUpObjects = GBV._GBV._rm._inventoryCloseUp.GetComponentsInChildren<Object_o>();
         object[] things = new object[5];
         int baseline, objectIndex;
         baseline = int.MinValue;
         objectIndex = 0;
 
         bool objectFound = false;
-        for (int i = 0; i < occ.Length; i++)
+        for (int i = 0; i < closeUpObjects.Length; i++)
         {
-            if (occ[i].Clickable && occ[i].mouseOver22(transform.position) && occ[i]._renderLayer == RenderLayer.OBJECT)
+            if (closeUpObjects[i].Clickable && closeUpObjects[i].mouseOver22(transform.position) && closeUpObjects[i]._renderLayer == RenderLayer.OBJECT)
             {
                 objectFound = true;
                 // The highest Baseline wins. Because the test is strict, a tie keeps the earlier
                 // object.
-                if (baseline < occ[i].Baseline)
+                if (baseline < closeUpObjects[i].Baseline)
                 {
-                    baseline = occ[i].Baseline;
+                    baseline = closeUpObjects[i].Baseline;
                     objectIndex = i;
                 }
             }
@@ -3215,11 +3214,11 @@ public class Cursor : BaseObjectClass
 
         if (objectFound)
         {
-            things[0] = occ[objectIndex].Description;
-            things[1] = occ[objectIndex].Id;
+            things[0] = closeUpObjects[objectIndex].Description;
+            things[1] = closeUpObjects[objectIndex].Id;
             things[2] = "object";
             things[3] = Appearance.DEFAULT_CURSOR;
-            things[4] = occ[objectIndex].mobileCursorAppearance;
+            things[4] = closeUpObjects[objectIndex].mobileCursorAppearance;
             return things;
         }
 
@@ -3339,7 +3338,7 @@ public class Cursor : BaseObjectClass
         // asked for.
         if (GBV._GBV._gui != null && GBV._GBV._gui.showingDialogs)
         {
-            theAnimUsed = 9;
+            theAnimUsed = (int)Appearance.DEFAULT_CURSOR;
             currentAppearance = Appearance.DEFAULT_CURSOR;
         }
         else

@@ -73,9 +73,9 @@ public class Dialog : MonoBehaviour
 		int n = int.Parse(prams[0])-1;
 		if(n>=0 && n<_optionsOnOff.Length)
 		{
-			if(int.Parse(prams[1])==1)
+			if(int.Parse(prams[1])==RoomScriptBase.eOptionOn)
 				_optionsOnOff[n] = true;
-			else if(int.Parse(prams[1])==0)
+			else if(int.Parse(prams[1])==RoomScriptBase.eOptionOff)
 				_optionsOnOff[n] = false;
 		}
 	}

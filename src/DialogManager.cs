@@ -17,7 +17,7 @@ public class DialogManager : MonoBehaviour
 	
 
 	public int maxRowsMobile = 3;
-	public float rowAreaMultiplyerMobile = 1.5f;
+	public float rowAreaMultiplierMobile = 1.5f;
 	public int dialogLineSizeYMobile = 10; // The height of the dialog line
 	public int dialogLineSizeYsecondaryRowsMobile = 8; // The height of the secondary rows in dialog lines
 	
@@ -99,7 +99,7 @@ public class DialogManager : MonoBehaviour
 		}
 	}
 
-	public bool notShown = true;
+	public bool optionsShown = true;
 	public void closeDialogNow()
 	{
 		this._activeDialog = null;
@@ -141,7 +141,7 @@ public class DialogManager : MonoBehaviour
 			closeDialogNow();
 		}
 		activated = true;
-		this.notShown = true;
+		this.optionsShown = true;
 		dialogOffset = 0;
 		rows = 0;
 		extraRows = 0;
@@ -330,7 +330,7 @@ public class DialogManager : MonoBehaviour
 		int theRows = line.GetComponent<DialogLine>().rows;
 		if(useMobileData)
 		{
-			yAreaMultiplier = rowAreaMultiplyerMobile;
+			yAreaMultiplier = rowAreaMultiplierMobile;
 			yAreaMultiplier_secondaryRow = 1f;
 		}
 		if(theRows>1)
@@ -346,7 +346,7 @@ public class DialogManager : MonoBehaviour
 
 		// The collider spans the full maxX width set by setDrawCoord, so clicks anywhere on the
 		// row hit it.
-		line.GetComponent<BoxCollider>().size = new Vector3((float)maxX, line.GetComponent<MeshFilter>().mesh.bounds.size.y/2*yAreaMultiplier, 1f);
+		line.GetComponent<BoxCollider>().size = new Vector3(maxX, line.GetComponent<MeshFilter>().mesh.bounds.size.y/2*yAreaMultiplier, 1f);
 		line.GetComponent<BoxCollider>().center =new Vector3((float)maxX/2, line.GetComponent<BoxCollider>().center.y+yPosOffset,line.GetComponent<BoxCollider>().center.z);
 
 		this._dialogOptionGOs.Add(line);
@@ -377,7 +377,7 @@ public class DialogManager : MonoBehaviour
 		}
 	}
 	
-	ArrayList showedDialogs = new ArrayList();
+	ArrayList shownLines = new ArrayList();
 	bool canGoDown = false;
 	
 	/// <summary>
@@ -393,7 +393,7 @@ public class DialogManager : MonoBehaviour
 
 		int currentRows = 0;
 		int lastAddedRows = 0;
-		showedDialogs.Clear();
+		shownLines.Clear();
 		canGoDown = false;
 		
 		// Guards against a zero or negative limit, which would show no lines at all.
@@ -419,7 +419,7 @@ public class DialogManager : MonoBehaviour
 					else
 					{
 						go.SetActive(true);
-						showedDialogs.Add(go);
+						shownLines.Add(go);
 						currentRows+=lastAddedRows;
 					}
 				}
@@ -454,9 +454,9 @@ public class DialogManager : MonoBehaviour
 			yHeight_secondaryRows = dialogLineSizeYsecondaryRows;
 		}
 		
-		foreach(GameObject go in this.showedDialogs)
+		foreach(GameObject go in this.shownLines)
 		{
-			if(showedDialogs.IndexOf(go)==0)
+			if(shownLines.IndexOf(go)==0)
 			{
 				go.transform.localPosition = new Vector3(0,-1*((yHeight*lineCount)+yHeight_secondaryRows*currentRows),0);
 			}
@@ -492,23 +492,23 @@ public class DialogManager : MonoBehaviour
 	{
 		int rows = 1;
 		string textToUse = text.Substring(0);
-		int xStart=0;
+		int rowIndex=0;
 		
-		bool gotoOut = false;
+		bool done = false;
 		
 		if((text.Length <= maxCharsPerLine))
 		{
 			line.GetComponent<DialogLine>().rows = rows;
 			return text;
 		}
-		while(!gotoOut)
+		while(!done)
 		{
-			if(textToUse.Length > maxCharsPerLine+maxCharsPerLine*xStart)
+			if(textToUse.Length > maxCharsPerLine+maxCharsPerLine*rowIndex)
 			{
 				rows++;
-				if(textToUse[maxCharsPerLine+maxCharsPerLine*xStart]!=' ')
+				if(textToUse[maxCharsPerLine+maxCharsPerLine*rowIndex]!=' ')
 				{
-					int startPos = maxCharsPerLine+maxCharsPerLine*xStart;
+					int startPos = maxCharsPerLine+maxCharsPerLine*rowIndex;
 					int moved = 0;
 					// Walks back to the nearest space, then pads with spaces equal to the distance
 					// walked, so the cut word starts the next row whole.
@@ -534,15 +534,15 @@ public class DialogManager : MonoBehaviour
 				else
 				{
 					// When the break falls on a space, the newline goes straight in there.
-					textToUse = textToUse.Insert(maxCharsPerLine+maxCharsPerLine*xStart," ");
-					textToUse = textToUse.Insert(maxCharsPerLine+maxCharsPerLine*xStart,System.Environment.NewLine);
+					textToUse = textToUse.Insert(maxCharsPerLine+maxCharsPerLine*rowIndex," ");
+					textToUse = textToUse.Insert(maxCharsPerLine+maxCharsPerLine*rowIndex,System.Environment.NewLine);
 				}
 			}
 			else
 			{
-				gotoOut = true;
+				done = true;
 			}
-			xStart++;	
+			rowIndex++;	
 		}
 
 		line.GetComponent<DialogLine>().rows = rows;
@@ -642,7 +642,7 @@ public class DialogManager : MonoBehaviour
 	
 	public void showHideDialogOptions(bool show)
 	{
-		this.notShown = show;
+		this.optionsShown = show;
 		this.showLines(show);
 	}
 	

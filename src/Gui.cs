@@ -4,7 +4,7 @@ using System.Xml;
 
 /// <summary>
 /// Drives the verb console, inventory and dialog options each frame from UpdateCall. Only one of
-/// showingAdventureGUI and showingDialogs is meant to be true; activeAdventureGUI and
+/// showingAdventureGUI and showingDialogs is meant to be true; activateAdventureGUI and
 /// activateDialogUI keep them opposite.
 /// </summary>
 public class Gui : MonoBehaviour
@@ -14,8 +14,8 @@ public class Gui : MonoBehaviour
 
    public CommandItem _command;
    public Item    _selectedItem;
-   public Item    _hooverItem;
-   public CommandItem _hooverCommand;
+   public Item    _hoverItem;
+   public CommandItem _hoverCommand;
 
    public bool showingDialogs;
 
@@ -44,7 +44,7 @@ public class Gui : MonoBehaviour
    /// once even across several frames.
    /// </summary>
    private bool wheelResponded;//Otherwise inventory will scroll twice
-   private float wheelAmmount;
+   private float wheelAmount;
 
    private SpriteManager.Sprite_And_XY _tex;
    private GameObject pauseButton;
@@ -161,7 +161,7 @@ public class Gui : MonoBehaviour
             {
                if(!wheelResponded){
                   wheelUsed = true;
-                  wheelAmmount = Input.GetAxis("Wheel");
+                  wheelAmount = Input.GetAxis("Wheel");
                }
             }
             else
@@ -332,11 +332,11 @@ public class Gui : MonoBehaviour
             wheelResponded = true;
             wheelUsed = false;
 
-            if (wheelAmmount > 0)
+            if (wheelAmount > 0)
             {
                 // Roughly one page per started 1000 of wheel value. For example, an amount of 1500
                 // pages twice, and any value up to 1000 pages once.
-                for (int i = 0; i < wheelAmmount; i += 1000)
+                for (int i = 0; i < wheelAmount; i += 1000)
                 {
                     _dialogManager.pageUp();
                 }
@@ -344,8 +344,8 @@ public class Gui : MonoBehaviour
             else
             {
                 // Made positive so the same loop bound works for scrolling down.
-                wheelAmmount = wheelAmmount * -1;
-                for (int i = 0; i < wheelAmmount; i += 1000)
+                wheelAmount = wheelAmount * -1;
+                for (int i = 0; i < wheelAmount; i += 1000)
                 {
                     _dialogManager.pageDown();
                 }
@@ -367,9 +367,9 @@ public class Gui : MonoBehaviour
             // Hover state on the console or inventory is dropped as soon as the ray lands on a
             // different group.
             if (!hit.collider.gameObject.transform.parent.gameObject.Equals(_console.gameObject))
-                resetHooverCommand();
+                resetHoverCommand();
             if (!hit.collider.gameObject.transform.parent.gameObject.Equals(_inventory.gameObject))
-                resetHooverItem();
+                resetHoverItem();
 
             //If the slot is inside the inventory
             if (hit.collider.gameObject.transform.parent.gameObject.Equals(_inventory.gameObject))
@@ -404,8 +404,8 @@ public class Gui : MonoBehaviour
                                     _selectedItem = _lastSelected;
                             }
                         }
-                        resetHooverItem();
-                        resetHooverCommand();
+                        resetHoverItem();
+                        resetHoverCommand();
                     }
                     //Right click
                     else
@@ -413,13 +413,13 @@ public class Gui : MonoBehaviour
                         //In case we come here from another GUI
                         anyHit = true;
 
-                        //Sets hoover item
-                        _hooverItem = _inventory.getItemBySlot(hit.collider.gameObject.GetComponent<Slot>().slotNumber);
+                        //Sets hover item
+                        _hoverItem = _inventory.getItemBySlot(hit.collider.gameObject.GetComponent<Slot>().slotNumber);
 
-                        //The hoover item needs to know which slot it is in
-                        if (_hooverItem != null && _hooverItem != _selectedItem)
+                        //The hover item needs to know which slot it is in
+                        if (_hoverItem != null && _hoverItem != _selectedItem)
                         {
-                            _hooverItem.slot = hit.collider.gameObject.GetComponent<Slot>().slotNumber;
+                            _hoverItem.slot = hit.collider.gameObject.GetComponent<Slot>().slotNumber;
                         }
                     }
                 }
@@ -470,8 +470,8 @@ public class Gui : MonoBehaviour
                         arrowHit = true;
 
                         _inventory.highlightArrow(hit.collider.gameObject);
-                        resetHooverItem();
-                        resetHooverCommand();
+                        resetHoverItem();
+                        resetHoverCommand();
                     }
                 }
             }
@@ -485,7 +485,7 @@ public class Gui : MonoBehaviour
                     // when another verb is picked.
                     if (_command != null && _command.command != "Walk to" && _command != hit.collider.gameObject.GetComponent<CommandItem>())
                     {
-                        resetHooverCommand();
+                        resetHoverCommand();
                         _command.resetTexture();
                     }
 
@@ -494,24 +494,24 @@ public class Gui : MonoBehaviour
                     // Switching verbs drops any selected item, so a Use or Give target does not
                     // carry over to another verb.
                     resetSelectedItem();
-                    resetHooverItem();
+                    resetHoverItem();
                 }
                 //Right click
                 else
                 {
-                    if (_hooverCommand != null && _hooverCommand != hit.collider.gameObject.GetComponent<CommandItem>())
+                    if (_hoverCommand != null && _hoverCommand != hit.collider.gameObject.GetComponent<CommandItem>())
                     {
-                        resetHooverCommand();
+                        resetHoverCommand();
                     }
-                    _hooverCommand = hit.collider.gameObject.GetComponent<CommandItem>();
+                    _hoverCommand = hit.collider.gameObject.GetComponent<CommandItem>();
                     // The active command keeps its selected texture, so hovering it neither
                     // highlights it nor changes the mobile cursor.
-                    if (_hooverCommand != null && _hooverCommand != _command) {
-                        _hooverCommand.highlightTexture();
-                        ChangeMouseCursor(_hooverCommand.ToString());
+                    if (_hoverCommand != null && _hoverCommand != _command) {
+                        _hoverCommand.highlightTexture();
+                        ChangeMouseCursor(_hoverCommand.ToString());
                     }
 
-                    resetHooverItem();
+                    resetHoverItem();
                 }
             }
         }
@@ -519,8 +519,8 @@ public class Gui : MonoBehaviour
         else
         {
             anyHit = true;
-            resetHooverItem();
-            resetHooverCommand();
+            resetHoverItem();
+            resetHoverCommand();
         }
 
         //Resets the highlight on the arrow
@@ -545,13 +545,13 @@ public class Gui : MonoBehaviour
                         {
                             if (_command != null && _command.command != "Walk to")
                             {
-                                resetHooverCommand();
+                                resetHoverCommand();
                                 _command.resetTexture();
                             }
                             _command = c;
                             _command.selectedTexture();
                             resetSelectedItem();
-                            resetHooverItem();
+                            resetHoverItem();
                         }
                         break;
                     }
@@ -565,9 +565,9 @@ public class Gui : MonoBehaviour
             wheelResponded = true;
             wheelUsed = false;
 
-            if (wheelAmmount > 0)
+            if (wheelAmount > 0)
             {
-                for (int i = 0; i < wheelAmmount; i += 1000)
+                for (int i = 0; i < wheelAmount; i += 1000)
                 {
                     if (_inventory.pageUp())
                     {
@@ -578,8 +578,8 @@ public class Gui : MonoBehaviour
             }
             else
             {
-                wheelAmmount = wheelAmmount * -1;
-                for (int i = 0; i < wheelAmmount; i += 1000)
+                wheelAmount = wheelAmount * -1;
+                for (int i = 0; i < wheelAmount; i += 1000)
                 {
                     if (_inventory.pageDown())
                     {
@@ -599,48 +599,48 @@ public class Gui : MonoBehaviour
 
 
     //For changing the mouse cursor, so that we know what we are doing. Just to be sure
-    private void ChangeMouseCursor(string newCursor)
+    private void ChangeMouseCursor(string commandName)
     {
-        if (newCursor == null || newCursor == string.Empty)
+        if (commandName == null || commandName == string.Empty)
             return;
         //Get the clicked options name and change the mouse cursor
-        if (newCursor.Contains("Walk"))
+        if (commandName.Contains("Walk"))
         {
             Cursor.realInstance.ForceMobileAppearance(Cursor.MobileAppearance.DEFAULT_CURSOR);
         }
-        else if (newCursor.Contains("Close"))
+        else if (commandName.Contains("Close"))
         {
             Cursor.realInstance.ForceMobileAppearance(Cursor.MobileAppearance.CLOSE);
         }
-        else if (newCursor.Contains("Give"))
+        else if (commandName.Contains("Give"))
         {
             Cursor.realInstance.ForceMobileAppearance(Cursor.MobileAppearance.GIVE);
         }
-        else if (newCursor.Contains("Kick"))
+        else if (commandName.Contains("Kick"))
         {
             Cursor.realInstance.ForceMobileAppearance(Cursor.MobileAppearance.KICK);
         }
-        else if (newCursor.Contains("Look"))
+        else if (commandName.Contains("Look"))
         {
             Cursor.realInstance.ForceMobileAppearance(Cursor.MobileAppearance.LOOK_AT);
         }
-        else if (newCursor.Contains("Move"))
+        else if (commandName.Contains("Move"))
         {
             Cursor.realInstance.ForceMobileAppearance(Cursor.MobileAppearance.MOVE);
         }
-        else if (newCursor.Contains("Open"))
+        else if (commandName.Contains("Open"))
         {
             Cursor.realInstance.ForceMobileAppearance(Cursor.MobileAppearance.OPEN);
         }
-        else if (newCursor.Contains("Pick"))
+        else if (commandName.Contains("Pick"))
         {
             Cursor.realInstance.ForceMobileAppearance(Cursor.MobileAppearance.PICK_UP);
         }
-        else if (newCursor.Contains("Talk"))
+        else if (commandName.Contains("Talk"))
         {
             Cursor.realInstance.ForceMobileAppearance(Cursor.MobileAppearance.TALK_TO);
         }
-        else if (newCursor.Contains("Use"))
+        else if (commandName.Contains("Use"))
         {
             Cursor.realInstance.ForceMobileAppearance(Cursor.MobileAppearance.USE);
         }
@@ -699,19 +699,19 @@ public class Gui : MonoBehaviour
     //Just stopping the dialog, but won't reset the UI because of active charachter dialog
     public void onlyStopDialog()
     {
-        activeAdventureGUI();
+        activateAdventureGUI();
         _dialogManager.closeDialogNow();
     }
 
     public void closeDialog()
     {
-        activeAdventureGUI();
+        activateAdventureGUI();
         setupUI();
 
         _dialogManager.closeDialogNow();
     }
 
-    private void activeAdventureGUI()
+    private void activateAdventureGUI()
     {
         showingDialogs = false;
         showingAdventureGUI = true;
@@ -730,18 +730,18 @@ public class Gui : MonoBehaviour
         resetSelectedCommand();
     }
 
-    private void resetHooverItem()
+    private void resetHoverItem()
     {
-        _hooverItem = null;
+        _hoverItem = null;
     }
 
-    private void resetHooverCommand()
+    private void resetHoverCommand()
     {
-        if (_hooverCommand != null && _hooverCommand != _command)
+        if (_hoverCommand != null && _hoverCommand != _command)
         {
-            _hooverCommand.resetTexture();
+            _hoverCommand.resetTexture();
         }
-        _hooverCommand = null;
+        _hoverCommand = null;
     }
 
     //Sets _selectedItem to null
@@ -777,12 +777,12 @@ public class Gui : MonoBehaviour
         XmlNode saveNode = IOManager.getGUINode();
 
         bool dialogsON = bool.Parse(saveNode.Attributes["dialogsON"].Value);
-        bool enabled = bool.Parse(saveNode.Attributes["guiON"].Value);
+        bool guiOn = bool.Parse(saveNode.Attributes["guiON"].Value);
 
         if (dialogsON)
             activateDialogUI();
 
-        if (!enabled)
+        if (!guiOn)
             DisableGui();
 
         _dialogManager.loadNow();
