@@ -88,14 +88,14 @@ public class dialog7_dPharmacist: RoomScriptBase
 			cPharm.Say("You wouldn't mind doing me a small favor for a few bucks?");
 			cEgo.SpeechViewN = 31;
 			cEgo.Say("What kind of a favor?");
-			cEgo.SpeechViewN = 4;
+			cEgo.SpeechViewN = VIEW4;
 			cPharm.Say("I need someone to go fetch me some blue herbs.");
 			cPharm.Say("They grow next to a lake not far from the town...");
 
 			cPharm.Say("The lake of Flatus Poecilopterus.");
 			cEgo.SpeechViewN = 30;
 			cEgo.Say("Flatus Poecilowhat?");
-			cEgo.SpeechViewN = 4;
+			cEgo.SpeechViewN = VIEW4;
 
 			cPharm.Say("Farting fish.");
 			cEgo.Say("Oh. Stupid me.");
@@ -108,7 +108,7 @@ public class dialog7_dPharmacist: RoomScriptBase
 			Wait(25);
 			cEgo.SpeechViewN = 29;
 			cEgo.Say("Yeah, I guess so.");
-			cEgo.SpeechViewN = 4;
+			cEgo.SpeechViewN = VIEW4;
 			cPharm.Say("Great!");
 			cPharm.Say("Just bring me a fistful of those herbs and I'll reward you.");
 			cEgo.Say("Alrighty.");
@@ -152,7 +152,7 @@ public class dialog7_dPharmacist: RoomScriptBase
 
 			cEgo.SpeechViewN = 30;
 			cEgo.Say("What was it that I was supposed to get you again?");
-			cEgo.SpeechViewN = 4;
+			cEgo.SpeechViewN = VIEW4;
 
 			cPharm.Say("Some blue herbs.");
 			cPharm.Say("They grow next to the lake of Flatus Poecilopterus.");
@@ -170,7 +170,7 @@ public class dialog7_dPharmacist: RoomScriptBase
 
 			cEgo.SpeechViewN = 31;
 			cEgo.Say("I don't know... What have you got?");
-			cEgo.SpeechViewN = 4;
+			cEgo.SpeechViewN = VIEW4;
 
 			cPharm.SpeechViewN = 38;
 			cPharm.Say("Why, I've got all sorts of great stuff!");
@@ -237,7 +237,7 @@ public class dialog7_dPharmacist: RoomScriptBase
 
 			cEgo.SpeechViewN = 31;
 			cEgo.Say("So we're both loonies?");
-			cEgo.SpeechViewN = 4;
+			cEgo.SpeechViewN = VIEW4;
 
 			cPharm.Say("I hope not!");
 

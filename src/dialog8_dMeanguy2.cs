@@ -31,7 +31,7 @@ public class dialog8_dMeanguy2: RoomScriptBase
 
 			Wait(25);
 			cMeanie.Say("What does it look like?");
-			cEgo.SpeechViewN = 4;
+			cEgo.SpeechViewN = VIEW4;
 
 			Wait(25);
 			cEgo.Say("I mean... How did he end up like that?");

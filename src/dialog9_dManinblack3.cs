@@ -31,7 +31,7 @@ public class dialog9_dManinblack3: RoomScriptBase
 			SetVariable("GBV._GBV.talkedWithBob", true);
 			cEgo.SpeechViewN = 31;
 			cEgo.Say("And who might you be?");
-			cEgo.SpeechViewN = 4;
+			cEgo.SpeechViewN = VIEW4;
 
 			cLance.Say("I'm a man with many names.");
 
@@ -67,7 +67,7 @@ public class dialog9_dManinblack3: RoomScriptBase
 
 			cEgo.SpeechViewN = 31;
 			cEgo.Say("So, you're willing to come with me to the valley?");
-			cEgo.SpeechViewN = 4;
+			cEgo.SpeechViewN = VIEW4;
 
 			cLance.Say("Do you have a gun and a ride?");
 			cEgo.Say("Well, uh...");

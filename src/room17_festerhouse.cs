@@ -155,7 +155,7 @@ public class room17_festerhouse : RoomScriptBase {
 		Wait (100);
 		cEgo.SpeechViewN = 157;
 		cEgo.Say ("Doggone mutt.");
-		cEgo.SpeechViewN = 4;
+		cEgo.SpeechViewN = VIEW4;
 		Wait(15);
 		cEgo.Animate (7, 11, eOnce, eBlock);
 		cEgo.ManualScaling = false;
@@ -435,6 +435,6 @@ public class room17_festerhouse : RoomScriptBase {
 		cEgo.x = -100;
 		cEgo.ManualScaling = false;
 		cEgo.UnlockView ();
-		cEgo.SpeechViewN = 4;
+		cEgo.SpeechViewN = VIEW4;
 	}
 }

@@ -183,7 +183,7 @@ public class room22_inventorycloseup : RoomScriptBase {
 					oNewspaper.Transparency = 100 - i * 10;
 					oArticle.Transparency = 100 - i * 10;
 					oNewspaperPhoto.Transparency = 100 - i * 10;
-					setBgAlpha((float)(i * 5));
+					setBgAlpha(i * 5);
 				}
 			} else {
 				oNewspaper.Transparency = 0f;
@@ -197,7 +197,7 @@ public class room22_inventorycloseup : RoomScriptBase {
 					Wait(0);
 					oFesterID.Transparency = 100 - j * 10;
 					oFesterIDPhoto.Transparency = 100 - j * 10;
-					setBgAlpha((float)(j * 5));
+					setBgAlpha(j * 5);
 				}
 			} else {
 				oFesterID.Transparency = 0f;
@@ -213,7 +213,7 @@ public class room22_inventorycloseup : RoomScriptBase {
 					// Fades Fester's photo together with Bud's card, because room_Load may show
 					// Fester's photo on Bud's card instead of Bud's.
 					oFesterIDPhoto.Transparency = 100 - k * 10;
-					setBgAlpha((float)(k * 5));
+					setBgAlpha(k * 5);
 				}
 			} else {
 				oBudID.Transparency = 0f;
@@ -230,7 +230,7 @@ public class room22_inventorycloseup : RoomScriptBase {
 					oCheckGun.Transparency = 100 - l * 10;
 					oCheckRide.Transparency = 100 - l * 10;
 					oCheckWatch.Transparency = 100 - l * 10;
-					setBgAlpha((float)(l * 5));
+					setBgAlpha(l * 5);
 				}
 			} else {
 				oShoppingList.Transparency = 0f;
@@ -541,7 +541,7 @@ public class room22_inventorycloseup : RoomScriptBase {
 	}
 
 	private void oFesterID_UseInv() {
-		if ((Object)cEgo.ActiveInventory == (Object)iPhotoFester && UsedMode(USE)) {
+		if (cEgo.ActiveInventory == iPhotoFester && UsedMode(USE)) {
 			oFesterIDPhoto.Visible = true;
 			// The underscore field is set here so the photo appears at once instead of fading. The
 			// same applies in the other swap handlers.
@@ -550,7 +550,7 @@ public class room22_inventorycloseup : RoomScriptBase {
 			iIDCard.Graphic = 3;
 			GBV._GBV.aPlace_photo.Play(base.name);
 			SayBg("I put my photo on back on my ID card.");
-		} else if ((Object)cEgo.ActiveInventory == (Object)iPhotoBud && UsedMode(USE)) {
+		} else if (cEgo.ActiveInventory == iPhotoBud && UsedMode(USE)) {
 			SayBg("I don't think I need to put Bud's photo on my ID card.");
 		} else {
 			Unhandled();
@@ -563,7 +563,7 @@ public class room22_inventorycloseup : RoomScriptBase {
 	/// from the place sound.
 	/// </summary>
 	private void oBudID_UseInv() {
-		if ((Object)cEgo.ActiveInventory == (Object)iPhotoFester && UsedMode(USE)) {
+		if (cEgo.ActiveInventory == iPhotoFester && UsedMode(USE)) {
 			if (oBudIDPhoto.Visible) {
 				oBudIDPhoto.Visible = false;
 				GBV._GBV.aRemove_photo.Play(base.name);
@@ -576,7 +576,7 @@ public class room22_inventorycloseup : RoomScriptBase {
 			iBudsIDCard.Graphic = 1598;
 			GBV._GBV.aPlace_photo.Play(base.name);
 			SayBg("I put my photo on Bud's ID card.");
-		} else if ((Object)cEgo.ActiveInventory == (Object)iPhotoBud && UsedMode(USE)) {
+		} else if (cEgo.ActiveInventory == iPhotoBud && UsedMode(USE)) {
 			if (oFesterIDPhoto.Visible) {
 				oFesterIDPhoto.Visible = false;
 				GBV._GBV.aRemove_photo.Play(base.name);
@@ -595,7 +595,7 @@ public class room22_inventorycloseup : RoomScriptBase {
 	}
 
 	private void oBudIDPhoto_UseInv() {
-		if ((Object)cEgo.ActiveInventory == (Object)iPhotoFester && UsedMode(USE)) {
+		if (cEgo.ActiveInventory == iPhotoFester && UsedMode(USE)) {
 			oBudIDPhoto.Visible = false;
 			GBV._GBV.aRemove_photo.Play(base.name);
 			Wait(5);
@@ -616,7 +616,7 @@ public class room22_inventorycloseup : RoomScriptBase {
 	/// Fester's own card it is refused.
 	/// </summary>
 	private void oFesterIDPhoto_UseInv() {
-		if ((Object)cEgo.ActiveInventory == (Object)iPhotoBud && UsedMode(USE)) {
+		if (cEgo.ActiveInventory == iPhotoBud && UsedMode(USE)) {
 			if (oBudID.Visible) {
 				oFesterIDPhoto.Visible = false;
 				GBV._GBV.aRemove_photo.Play(base.name);
