@@ -37,7 +37,7 @@ public static class AStarHelper
         return Vector2.Distance(start.Position, goal.Position);
     }
     // determines the node with the lowest score
-    private static PathNode LowestScore<PathNode>(List<PathNode> openset, Dictionary<PathNode, float> scores)
+    private static T LowestScore<T>(List<T> openset, Dictionary<T, float> scores)
     {
         int idx = 0; float value = float.MaxValue;
         for (int i = 0; i < openset.Count; i++)
@@ -112,11 +112,11 @@ public static class AStarHelper
     /// Walks back through came_from recursively and adds nodes on the way out, so the list runs
     /// from start to goal. The recursion depth equals the path length.
     /// </summary>
-    private static void ReconstructPath<PathNode>(Dictionary<PathNode, PathNode> came_from, PathNode current_node, ref List<PathNode> result)
+    private static void ReconstructPath<T>(Dictionary<T, T> came_from, T current_node, ref List<T> result)
     {
         if (came_from.ContainsKey(current_node))
         {
-            ReconstructPath<PathNode>(came_from, came_from[current_node], ref result);
+            ReconstructPath<T>(came_from, came_from[current_node], ref result);
             result.Add(current_node);
         }
         else
