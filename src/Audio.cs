@@ -10,7 +10,7 @@ public class Audio : MonoBehaviour {
 	public static Audio instance;
 	
 	public bool paused=false;
-	public bool disableAudio=false;
+	public bool disableMusic=false;
 	public bool disableSFX=false;
 	
 	public AudioSource sfxSource;
@@ -31,10 +31,10 @@ public class Audio : MonoBehaviour {
 		// also stops loadNow and PauseMusic from restarting the music.
 		if (MainMenuController.instance.optionMusic) {
 			audio.volume=1;
-			disableAudio=false;
+			disableMusic=false;
 			
 		} else {
-			disableAudio=true;
+			disableMusic=true;
 			audio.volume=0;
 		}
 		
@@ -48,13 +48,13 @@ public class Audio : MonoBehaviour {
 		}
 	}
 	
-	public void PauseMusic(bool val) {
-		if (val) {
+	public void PauseMusic(bool pause) {
+		if (pause) {
 			// Whether music was playing is recorded before pausing, so unpausing only resumes
 			// music that was actually playing.
 			GBV._GBV.audioIsPlaying=audio.isPlaying;
 			audio.Pause();
-			paused=val;
+			paused=pause;
 			
 		} else {
 			
@@ -65,7 +65,7 @@ public class Audio : MonoBehaviour {
 			} else {
 				// If the music wasn't playing at pause time, it resumes only when the saved
 				// position is past 1 second and music isn't muted.
-				if (GBV._GBV.audioTime>1 && !disableAudio) {
+				if (GBV._GBV.audioTime>1 && !disableMusic) {
 					if (audio.time>0)
 						audio.Play();
 					paused=false;
@@ -105,7 +105,7 @@ public class Audio : MonoBehaviour {
 		gameObject.GetComponent<AudioSource>().loop = GBV._GBV.audioLoop;
 		gameObject.GetComponent<AudioSource>().time = GBV._GBV.audioTime;
 		
-		if (GBV._GBV.audioIsPlaying && !disableAudio) {
+		if (GBV._GBV.audioIsPlaying && !disableMusic) {
 			// Calling Stop before Play makes playback start from the assigned clip and time
 			// instead of carrying on with whatever was playing.
 			gameObject.GetComponent<AudioSource>().Stop();

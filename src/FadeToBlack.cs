@@ -87,7 +87,7 @@ public class FadeToBlack : BaseObjectClass {
 			{
 				fadeDTtimer+=MainScript._dt;
 				alpha = fadeDTtimer/fadeTimer;
-				if(fadeOutMusic&&!Audio.instance.disableAudio)
+				if(fadeOutMusic&&!Audio.instance.disableMusic)
 				{	
 					// Music volume falls from 1 to 0 over the same time that alpha rises from 0 to
 					// 1.
@@ -121,7 +121,7 @@ public class FadeToBlack : BaseObjectClass {
 				if(fadeOutMusic)
 				{
 					fadeOutMusic = false;
-					if(!Audio.instance.disableAudio)
+					if(!Audio.instance.disableMusic)
 					{
 						musicVolume = 1f;
 					}
@@ -154,7 +154,7 @@ public class FadeToBlack : BaseObjectClass {
 				fadeDTtimer = 0;
 				this.renderer.enabled = false;
 				// The room manager is told only after the screen is fully clear again.
-				GBV._GBV._rm.GetComponent<RoomManager>().AfterFadeIn();
+				GBV._GBV._rm.AfterFadeIn();
 			}
 		}
 

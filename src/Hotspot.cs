@@ -12,7 +12,7 @@ public class Hotspot : MonoBehaviour
 
 	public int _RealWidth;
 	public int _RealHeight;
-   public Color wabpallet;
+   public Color paletteColor;
 
 	// Need to know which cursor to select when this hotspot is in use, so here it is :)
 	public Cursor.Appearance cursorAppearance = Cursor.Appearance.DEFAULT_CURSOR;

@@ -96,8 +96,7 @@ public class IOManager : MonoBehaviour
 		{
 			if (charNode.Attributes["_currentRoomID"] != null)
 			{
-				XmlAttribute att = charNode.Attributes["_currentRoomID"];
-				return int.Parse(att.Value);
+				return int.Parse(charNode.Attributes["_currentRoomID"].Value);
 			}
 		}
 		else //default values for rooms (doesn't always get saved)
@@ -143,7 +142,7 @@ public class IOManager : MonoBehaviour
 	/// </summary>
 	private static void manualSave()
 	{
-		// Each subsystem writes its own state into currentFile. saveScriptQue runs late because it
+		// Each subsystem writes its own state into currentFile. saveScriptQueue runs late because it
 		// replaces the ScriptManager node wholesale.
 		GBV._GBV._rm.saveNow();
 		GBV._GBV._rm._activeroom.GetComponent<Room>().saveRoom();
@@ -154,7 +153,7 @@ public class IOManager : MonoBehaviour
 		saveTimers();
 		saveDate();
 		saveDevice();
-		saveScriptQue();
+		saveScriptQueue();
 
 		// Runs after the file-level stamps (date, device, queue).
 		MainMenuController.instance.saveNow();
@@ -271,11 +270,9 @@ public class IOManager : MonoBehaviour
 					{
 						// Every child of Characters is assumed to carry _currentRoomID and Name; a
 						// child without them makes this throw.
-						if (int.Parse((child.Attributes.GetNamedItem("_currentRoomID").Value)) == RoomManager.ActiveRoom)
+						if (int.Parse(child.Attributes.GetNamedItem("_currentRoomID").Value) == RoomManager.ActiveRoom)
 						{
-							GameObject charsObj = GameObject.Find("Characters");
-							CharacterManager charsScript = charsObj.GetComponent<CharacterManager>();
-							charsScript.getCharacter((child.Attributes.GetNamedItem("Name").Value));
+							GameObject.Find("Characters").GetComponent<CharacterManager>().getCharacter(child.Attributes.GetNamedItem("Name").Value);
 						}
 					}
 				}
@@ -381,9 +378,7 @@ public class IOManager : MonoBehaviour
 	{
 		if (instance.currentFile != null)
 		{
-			XmlNode inventoryNode = instance.currentFile.SelectSingleNode("SaveData/GUI/Inventory");
-
-			return inventoryNode;
+			return instance.currentFile.SelectSingleNode("SaveData/GUI/Inventory");
 		}
 
 		return null;
@@ -504,9 +499,9 @@ public class IOManager : MonoBehaviour
 		XmlNode timersNode = currentFile.CreateElement("Timers");
 		root.AppendChild(timersNode);
 
-		//SCRIPT QUE
-		XmlNode scriptQue = currentFile.CreateElement("ScriptManager");
-		root.AppendChild(scriptQue);
+		//SCRIPT QUEUE
+		XmlNode scriptManagerNode = currentFile.CreateElement("ScriptManager");
+		root.AppendChild(scriptManagerNode);
 	}
 
 	/// <summary>
@@ -667,9 +662,9 @@ public class IOManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Saves the script que.
+	/// Saves the script queue.
 	/// </summary>
-	public static void saveScriptQue()
+	public static void saveScriptQueue()
 	{
 		XmlNode scriptManagerNode = instance.currentFile.SelectSingleNode("SaveData/ScriptManager");
 		if (scriptManagerNode != null)
@@ -695,7 +690,7 @@ public class IOManager : MonoBehaviour
 
 
 		// Entry i of each parallel list is stored as attribute "Att"+i on its own node, and its
-		// params as child "List"+i. loadQue reads them back by these names, so the lists must have
+		// params as child "List"+i. loadScriptQueue reads them back by these names, so the lists must have
 		// equal length.
 		for (int i = 0; i < ScriptManager._sm.scriptQueue.Count; i++)
 		{
@@ -728,7 +723,7 @@ public class IOManager : MonoBehaviour
 		}
 	}
 
-	public static void loadQue()
+	public static void loadScriptQueue()
 	{
 		XmlNode scriptManagerNode = instance.currentFile.SelectSingleNode("SaveData/ScriptManager");
 		// When the file has no ScriptManager node or it is empty, the ScriptManager lists are left
@@ -775,8 +770,7 @@ public class IOManager : MonoBehaviour
 				// scriptQueue.
 				for (int i = 0; i < node1.ChildNodes.Count; i++)
 				{
-					string name = "List" + i.ToString();
-					XmlNode child = node1.SelectSingleNode(name);
+					XmlNode child = node1.SelectSingleNode("List" + i);
 					scriptQueue = new List<string>();
 					for (int j = 0; j < child.Attributes.Count; j++)
 					{
@@ -879,14 +873,14 @@ public class IOManager : MonoBehaviour
 		if (localSaves != null)
 		{
 			int i = 0;
-			string[,] indexer = new string[localSaves.Keys.Count, 2];
+			string[,] cachedSaves = new string[localSaves.Keys.Count, 2];
 			foreach (string str in localSaves.Keys)
 			{
-				indexer[i, 0] = str;
-				indexer[i, 1] = localSaves[str];
+				cachedSaves[i, 0] = str;
+				cachedSaves[i, 1] = localSaves[str];
 				i++;
 			}
-			return indexer;
+			return cachedSaves;
 		}
 		else //First time
 		{

@@ -11,7 +11,7 @@ public class MainScript : MonoBehaviour
 
 	public static float _dt;
 	public static float basicTick = 0.025f; // Tick time of 1/40 s.
-	public static bool romStart;
+	public static bool roomStarted;
 
 	#region pointers
 	private Camera _cam;
@@ -73,7 +73,7 @@ public class MainScript : MonoBehaviour
 	public static MainScript instance;
 	#endregion
 
-	private static exSpriteFont commandLineFontThingie;
+	private static exSpriteFont commandLineFont;
 
 	/// <summary>
 	/// The first instance to arrive becomes the static instance; a later one still runs DirtyStart.
@@ -114,9 +114,9 @@ public class MainScript : MonoBehaviour
 
 		camera.transform.position = new Vector3(camera.transform.position.x, cameraY, camera.transform.position.z);
 
-		if(commandLineFontThingie != null)
+		if(commandLineFont != null)
 		{
-			commandLineFontThingie.transform.localPosition = new Vector3(commandLineFontThingie.transform.localPosition.x,textY,commandLineFontThingie.transform.localPosition.z);
+			commandLineFont.transform.localPosition = new Vector3(commandLineFont.transform.localPosition.x,textY,commandLineFont.transform.localPosition.z);
 		}
 
 		_gui._dialogManager.transform.localPosition = new Vector3(_gui._dialogManager.transform.localPosition.x,dialogY,_gui._dialogManager.transform.localPosition.z);
@@ -170,39 +170,39 @@ public class MainScript : MonoBehaviour
 	private void DirtyStart(){  
 		GameObject characters = (GameObject)Instantiate(Resources.Load("prefabs/Characters", typeof(GameObject)));
 		#pragma warning disable 0168
-		characters.transform.parent = transform.parent.transform;
+		characters.transform.parent = transform.parent;
 		characters.name = "Characters";
 		GameObject cursor = (GameObject)Instantiate(Resources.Load("prefabs/Cursor", typeof(GameObject)));
-		cursor.transform.parent = transform.parent.transform;
+		cursor.transform.parent = transform.parent;
 		cursor.name = "Cursor";
 		GameObject dialogs = (GameObject)Instantiate(Resources.Load("prefabs/Dialogs", typeof(GameObject)));
-		dialogs.transform.parent = transform.parent.transform;
+		dialogs.transform.parent = transform.parent;
 		dialogs.name = "Dialogs";
 		GameObject fadeToBlack = (GameObject)Instantiate(Resources.Load("prefabs/FadeToBlack", typeof(GameObject)));
-		fadeToBlack.transform.parent = transform.parent.transform;
+		fadeToBlack.transform.parent = transform.parent;
 		fadeToBlack.name = "FadeToBlack";
 		GameObject globalScript = (GameObject)Instantiate(Resources.Load("prefabs/GlobalScript", typeof(GameObject)));
-		globalScript.transform.parent = transform.parent.transform;
+		globalScript.transform.parent = transform.parent;
 		globalScript.name = "GlobalScript";
 		GameObject items = (GameObject)Instantiate(Resources.Load("prefabs/Items", typeof(GameObject)));
-		items.transform.parent = transform.parent.transform;
+		items.transform.parent = transform.parent;
 		items.name = "Items";
 		GameObject objectPathFinder = (GameObject)Instantiate(Resources.Load("prefabs/ObjectPathFinder", typeof(GameObject)));
-		objectPathFinder.transform.parent = transform.parent.transform;
+		objectPathFinder.transform.parent = transform.parent;
 		objectPathFinder.name = "ObjectPathFinder";
 		GameObject rooms = (GameObject)Instantiate(Resources.Load("prefabs/Rooms", typeof(GameObject)));
-		rooms.transform.parent = transform.parent.transform;
+		rooms.transform.parent = transform.parent;
 		rooms.name = "Rooms";
 		GameObject scriptManager = (GameObject)Instantiate(Resources.Load("prefabs/ScriptManager", typeof(GameObject)));
-		scriptManager.transform.parent = transform.parent.transform;
+		scriptManager.transform.parent = transform.parent;
 		scriptManager.name = "ScriptManager";
 		GameObject sprites = (GameObject)Instantiate(Resources.Load("prefabs/Sprites", typeof(GameObject)));
-		sprites.transform.parent = transform.parent.transform;
+		sprites.transform.parent = transform.parent;
 		sprites.name = "Sprites";
 		GameObject views = (GameObject)Instantiate(Resources.Load("prefabs/Views", typeof(GameObject)));
 		#pragma warning restore 0219
 		#pragma warning restore 0168
-		views.transform.parent = transform.parent.transform;
+		views.transform.parent = transform.parent;
 		views.name = "Views";
 
 		GameObject.Find("GlobalScript").GetComponent<GBV>().DirtyAwake();
@@ -235,7 +235,7 @@ public class MainScript : MonoBehaviour
 		_fToB.DirtyStart();
 		
 		// Writes the opening "Walk to" text, and also finds and caches the command-line font.
-		if(commandLineFontThingie == null){
+		if(commandLineFont == null){
 			Say("Walk to");
 		}
 
@@ -245,7 +245,7 @@ public class MainScript : MonoBehaviour
 			_timers[y,0] = 0f;
 			_timers[y,1] = 0f;	
 		}
-		InitializeRom();
+		InitializeRoom();
 
 		_gameJustStarted = true;
 	}
@@ -300,15 +300,15 @@ public class MainScript : MonoBehaviour
 		// only the camera and the draw order are updated.
 		if(ScriptManager._sm.UpdateScriptManager()){ //If script engine is updating...
 
-			if(romStart){
-				UpdateRom();
+			if(roomStarted){
+				UpdateRoom();
 			}
 			
 		}else{
 		
 			updateCamera();
 			
-			if(romStart){
+			if(roomStarted){
 				RenderOrderManager.instance.UpdateOrderManager();
 			}
 		}
@@ -350,11 +350,11 @@ public class MainScript : MonoBehaviour
 
 	public void QuitTheGame(){
 		isPaused = true;
-		romStart = false;
+		roomStarted = false;
 
 		myAudioListener.enabled = false;
 		Audio.instance.PauseMusic(true);
-		if(!Audio.instance.disableAudio){
+		if(!Audio.instance.disableMusic){
 			Audio.instance.audio.volume = 1f; //Turns the volume back on..
 		}
 
@@ -364,16 +364,16 @@ public class MainScript : MonoBehaviour
 	
 	/*
 	*
-	*   I n i t i a l i z e    R o m
+	*   I n i t i a l i z e    R o o m
 	*
 	*/
 	
-	private void InitializeRom() //This method is mainly called via DirtyStart from instance.
+	private void InitializeRoom() //This method is mainly called via DirtyStart from instance.
 	{
 		// Order matters: the rooms must exist before the cursor, which needs the current room's
 		// background size, and before the camera and GUI.
 		transform.FindChild("screen_frame").GetComponent<Sprite>().DirtyStart();//DS
-		romStart = true;
+		roomStarted = true;
 		GameObject.Find("Views").GetComponent<Views>().DirtyStart();
 		_rm = GameObject.Find("Rooms").GetComponent<RoomManager>();
 
@@ -401,7 +401,7 @@ public class MainScript : MonoBehaviour
 	//*******************************************
 	//	updates everything
 	//*******************************************
-	private void UpdateRom()
+	private void UpdateRoom()
 	{
 		if (_fToB.fadeIn == false && _fToB.wait == false && _fToB.fadeOut == false)
 			{
@@ -423,7 +423,7 @@ public class MainScript : MonoBehaviour
 				}
 				
 				_gui.UpdateCall();
-				if (romStart)
+				if (roomStarted)
 					RenderOrderManager.instance.UpdateOrderManager();
 				updateCamera();
 			}
@@ -455,17 +455,15 @@ public class MainScript : MonoBehaviour
 
 							_gui._dialogManager.transform.localPosition = new Vector3(_gui._dialogManager.transform.localPosition.x,dialogY,_gui._dialogManager.transform.localPosition.z);
 
-							if(commandLineFontThingie != null)
+							if(commandLineFont != null)
 							{
-								commandLineFontThingie.transform.localPosition = new Vector3(commandLineFontThingie.transform.localPosition.x, textY, commandLineFontThingie.transform.localPosition.z);
+								commandLineFont.transform.localPosition = new Vector3(commandLineFont.transform.localPosition.x, textY, commandLineFont.transform.localPosition.z);
 							}
 							_guibase.transform.localPosition = new Vector3(160,-200,_guibase.transform.localPosition.z);
 							
-							exSpriteFont[] temp;
-							temp = GBV._GBV.characters.gameObject.GetComponentsInChildren<exSpriteFont>();
 							// Blanks every character's speech text so lines from the old room
 							// don't show in the new one.
-							foreach (exSpriteFont item in temp)
+							foreach (exSpriteFont item in GBV._GBV.characters.gameObject.GetComponentsInChildren<exSpriteFont>())
 							{
 								item.text = string.Empty;
 							}
@@ -593,7 +591,7 @@ public class MainScript : MonoBehaviour
 					}
 					
 					updateCamera();
-					if (romStart)
+					if (roomStarted)
 					{
 						RenderOrderManager.instance.UpdateOrderManager();
 					}
@@ -612,8 +610,8 @@ public class MainScript : MonoBehaviour
 	private void checkIfFesterStartsOverRegion()
 	{
 		Region[] regions = _rm.getCurrentRoom().GetComponentsInChildren<Region>();
-		bool found_region2 = false;
-		int temp_region_id = 0;
+		bool foundRegion = false;
+		int regionId = 0;
 		
 		if (regions != null && _rm.getCurrentRoom()._pixelTableRegions != null)
 		{
@@ -635,16 +633,16 @@ public class MainScript : MonoBehaviour
 					//if area 
 					if (tempRegion == c.RegionID)
 					{
-						found_region2 = true;
-						temp_region_id = c.RegionID;
+						foundRegion = true;
+						regionId = c.RegionID;
 						break;
 					}
 				}
 			}
-			if (found_region2)
+			if (foundRegion)
 			{
 				GBV.cEgo.overRegionOver = true;
-				GBV.cEgo.overRegion = temp_region_id;
+				GBV.cEgo.overRegion = regionId;
 			}
 			else
 			{
@@ -674,27 +672,27 @@ public class MainScript : MonoBehaviour
 			return;
 		for(int i=GBV._GBV.views._views.Count-1;i>=0;i--)
 		{
-			bool found_object2 = false;
+			bool viewInUse = false;
 			for (int j=0;j<GBV._GBV.characters._characters.Count;j++)
 			{
 				if(GBV._GBV.characters._characters.Values[j]._NormalViewID == GBV._GBV.views._views.Values[i].ID)
 				{
-					found_object2 = true;
+					viewInUse = true;
 					break;
 				}
 				else if(GBV._GBV.characters._characters.Values[j]._currentViewID == GBV._GBV.views._views.Values[i].ID)
 				{
-					found_object2 = true;
+					viewInUse = true;
 					break;
 				}
 				else if (GBV._GBV.characters._characters.Values[j]._SpeechViewID == GBV._GBV.views._views.Values[i].ID)
 				{
-					found_object2 = true;
+					viewInUse = true;
 					break;
 				}
 				else if (GBV._GBV.characters._characters.Values[j]._IdleViewID == GBV._GBV.views._views.Values[i].ID)
 				{
-					found_object2 = true;
+					viewInUse = true;
 					break;
 				}
 			}
@@ -705,7 +703,7 @@ public class MainScript : MonoBehaviour
 				{
 					if (objectTags[j].GetComponent<Object_o>()._view != null && objectTags[j].GetComponent<Object_o>()._view.ID == GBV._GBV.views._views.Values[i].ID)
 					{
-						found_object2 = true;
+						viewInUse = true;
 						break;
 					}
 				}
@@ -723,7 +721,7 @@ public class MainScript : MonoBehaviour
 			}
 
 			
-			if(found_object2 == false)
+			if(viewInUse == false)
 			{
 				DestroyImmediate(GBV._GBV.views._views.Values[i].gameObject);
 				GBV._GBV.views._views.RemoveAt(i);
@@ -744,36 +742,36 @@ public class MainScript : MonoBehaviour
 		// having entered once all four checks pass.
 		if (festerStartedInside == false && GBV.cEgo._notJustEnteredRoom == false)
 		{
-			int temp = 0;
+			int edgesPassed = 0;
 			if (_rm.getCurrentRoom().BottomEdgeY != 0)
 			{
 				if (GBV.cEgo.Y < _rm.getCurrentRoom().BottomEdgeY)
-					temp++;
+					edgesPassed++;
 			}
-			else temp++;
+			else edgesPassed++;
 			
 			if (_rm.getCurrentRoom().TopEdgeY != 0)
 			{
 				if (GBV.cEgo.Y > _rm.getCurrentRoom().TopEdgeY)
-					temp++;
+					edgesPassed++;
 			}
-			else temp++;
+			else edgesPassed++;
 			
 			if (_rm.getCurrentRoom().RightEdgeX != 0)
 			{
 				if (GBV.cEgo.X < _rm.getCurrentRoom().RightEdgeX)
-					temp++;
+					edgesPassed++;
 			}
-			else temp++;
+			else edgesPassed++;
 			
 			if (_rm.getCurrentRoom().LeftEdgeX != 0)
 			{
 				if (GBV.cEgo.X > _rm.getCurrentRoom().LeftEdgeX)
-					temp++;
+					edgesPassed++;
 			}
-			else temp++;
+			else edgesPassed++;
 			
-			if (temp >= 4)
+			if (edgesPassed >= 4)
 			{
 				GBV.cEgo._notJustEnteredRoom = true;
 			}
@@ -821,7 +819,7 @@ public class MainScript : MonoBehaviour
 	
 	/// <summary>
 	/// This only starts the fade and queues the id. The real changeRoom happens later, during the
-	/// fade's wait phase in UpdateRom, after room_Leave has run.
+	/// fade's wait phase in UpdateRoom, after room_Leave has run.
 	/// </summary>
 	public void setRoom(int id)
 	{
@@ -890,8 +888,8 @@ public class MainScript : MonoBehaviour
 				// 200; outside that range it stays where it is.
 				if (GBV.cEgo.Y <= (HEIGHT-200)/2 + 100 && GBV.cEgo.Y >= (200 - (HEIGHT/2)))
 				{
-					int diffX = (int)(GBV.cEgo.Y - _cam.transform.position.y);
-					_cam.transform.position = new Vector3(_cam.transform.position.x, _cam.transform.position.y + diffX, _cam.transform.position.z);
+					int diffY = (int)(GBV.cEgo.Y - _cam.transform.position.y);
+					_cam.transform.position = new Vector3(_cam.transform.position.x, _cam.transform.position.y + diffY, _cam.transform.position.z);
 				}
 			}
 		}
@@ -903,16 +901,16 @@ public class MainScript : MonoBehaviour
 			if(ShakeDelay%2 == 0)
 			{
 				_cam.transform.position = new Vector3(_cam.transform.position.x, _cam.transform.position.y + ShakeAmount, _cam.transform.position.z);
-				Vector3 movePos = _cam.transform.FindChild("screen_frame").transform.position;
+				Vector3 movePos = _cam.transform.FindChild("screen_frame").position;
 				movePos.y -= ShakeAmount;
-				_cam.transform.FindChild("screen_frame").transform.position = movePos;
+				_cam.transform.FindChild("screen_frame").position = movePos;
 			}
 			else
 			{
 				_cam.transform.position = new Vector3(_cam.transform.position.x, _cam.transform.position.y - ShakeAmount, _cam.transform.position.z);
-				Vector3 movePos = _cam.transform.FindChild("screen_frame").transform.position;
+				Vector3 movePos = _cam.transform.FindChild("screen_frame").position;
 				movePos.y += ShakeAmount;
-				_cam.transform.FindChild("screen_frame").transform.position = movePos;
+				_cam.transform.FindChild("screen_frame").position = movePos;
 			}
 			ShakeCounter += _dt;
 			ShakeDelay++;
@@ -925,7 +923,7 @@ public class MainScript : MonoBehaviour
 				ShakeDelay = 0;
 				// At the end, the frame is put back on the camera, which undoes the odd step left
 				// by an uneven number of shake frames.
-				_cam.transform.FindChild("screen_frame").transform.position = _cam.transform.position;
+				_cam.transform.FindChild("screen_frame").position = _cam.transform.position;
 			}
 			
 		}
@@ -966,7 +964,7 @@ public class MainScript : MonoBehaviour
 			}
 			str+= "\n";
 		}
-		System.IO.File.WriteAllText(@Application.dataPath+"/../convertedImages/grid.txt", str);
+		System.IO.File.WriteAllText(Application.dataPath+"/../convertedImages/grid.txt", str);
 	}
 	#endregion
 	
@@ -1011,11 +1009,11 @@ public class MainScript : MonoBehaviour
 	/// <summary>
 	/// The length is given in 1/40 s ticks. Example: 80 gives 2 s. The delay argument isn't read.
 	/// </summary>
-	public void ShakeScreenBackground(int delay, int amount, int lenght)
+	public void ShakeScreenBackground(int delay, int amount, int length)
 	{
 		ShakeDelay = 0;
 		ShakeAmount = amount;
-		ShakeLength = lenght * basicTick;
+		ShakeLength = length * basicTick;
 		ShakesScreen = true;
 	}
 	#endregion
@@ -1026,16 +1024,16 @@ public class MainScript : MonoBehaviour
 	/// </summary>
 	public static void Say(string str){
 
-		if(commandLineFontThingie == null){ 
+		if(commandLineFont == null){ 
 			GameObject commandLine = GameObject.Find("font_ui_font");
 			if(commandLine != null){
-				commandLineFontThingie = commandLine.GetComponent<exSpriteFont>();
+				commandLineFont = commandLine.GetComponent<exSpriteFont>();
 			}
 		}
 		
-		if(commandLineFontThingie != null && str != commandLineFontThingie.text)
+		if(commandLineFont != null && str != commandLineFont.text)
 		{
-			commandLineFontThingie.text = str;
+			commandLineFont.text = str;
 		}
 	}
 	#endregion
@@ -1043,7 +1041,7 @@ public class MainScript : MonoBehaviour
 	/// <summary>
 	/// Writes each entry as a name followed by its key, separated by spaces.
 	/// </summary>
-	public void SaveSortedList(){
+	public void SaveCharacterNames(){
 		string str = string.Empty;
 		for(int i = 0; i < _charNames.Count; ++i)
 		{

@@ -12,5 +12,5 @@ public class Region : MonoBehaviour
 	// Size of the region mask, and this region's colour in it; the Room sets them.
 	public int _RealWidth;
 	public int _RealHeight;
-	public Color wabpallet;
+	public Color paletteColor;
 }

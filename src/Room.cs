@@ -4,7 +4,7 @@ using System.Xml;
 
 public class Room : MonoBehaviour
 {
-    private string Desctription;
+    private string Description;
     private string Filename;
     public int Number;
     private bool StateSaving;
@@ -67,7 +67,7 @@ public class Room : MonoBehaviour
 					// Each hotspot's key colour is column HotspotID of row 0 in the shared palette
 					// texture. Two hotspots with the same ID get the same colour, and only the
 					// first one in child order ever matches.
-					hs.wabpallet = RoomManager._wabpallet.GetPixel(hs.HotspotID,0);
+					hs.paletteColor = RoomManager._wabPalette.GetPixel(hs.HotspotID,0);
 				}
 				
 				for(int x = 0; x < HotSpotImage.texture.width; x++)
@@ -78,20 +78,20 @@ public class Room : MonoBehaviour
 						// image.
 						Color pixelColor = HotSpotImage.texture.GetPixel(x,HotSpotImage.texture.height - 1 - y);
 						
-						bool vereistefind = false;
+						bool found = false;
 						// Fully transparent pixels are never matched against the palette, even
 						// when a palette entry also has alpha 0.
 						if(pixelColor.a != 0)
 						{
 							foreach( Hotspot hs in NewHotSpots )
 							{
-								if(pixelColor == hs.wabpallet){ 
-									vereistefind = true;
+								if(pixelColor == hs.paletteColor){ 
+									found = true;
 									_pixelTableHotspots[x,y] = hs.HotspotID;
 									break;
 								}
 							}
-							if(!vereistefind)
+							if(!found)
 							{
 								_pixelTableHotspots[x,y] = -1;
 							}
@@ -116,14 +116,14 @@ public class Room : MonoBehaviour
 				WAB RegionImage =  transform.FindChild("Regions").GetComponent<WAB>();
 				_pixelTableRegions = new int[RegionImage.texture.width,RegionImage.texture.height];
 				
-				foreach( Region hs in newRegions )
+				foreach( Region r in newRegions )
 				{
-					hs._RealHeight = RegionImage.texture.height;
-					hs._RealWidth = RegionImage.texture.width;
+					r._RealHeight = RegionImage.texture.height;
+					r._RealWidth = RegionImage.texture.width;
 					
 					// Regions use the same palette as hotspots, indexed by RegionID. A region and
 					// a hotspot with equal IDs share a colour, but they live in separate images.
-					hs.wabpallet = RoomManager._wabpallet.GetPixel(hs.RegionID,0);
+					r.paletteColor = RoomManager._wabPalette.GetPixel(r.RegionID,0);
 				}
 
 				for(int x = 0; x < RegionImage.texture.width; x++)
@@ -132,18 +132,18 @@ public class Room : MonoBehaviour
 					{
 						Color pixelColor = RegionImage.texture.GetPixel(x,RegionImage.texture.height - 1 - y);
 						
-						bool vereistefind = false;
+						bool found = false;
 						if(pixelColor.a != 0)
 						{
 							foreach( Region r in newRegions )
 							{
-								if(pixelColor == r.wabpallet){ 
+								if(pixelColor == r.paletteColor){ 
 									_pixelTableRegions[x,y] = r.RegionID;
-									vereistefind = true;
+									found = true;
 									break;
 								}
 							}
-							if(!vereistefind)
+							if(!found)
 							{
 								_pixelTableRegions[x,y] = -1;
 							}
@@ -169,7 +169,7 @@ public class Room : MonoBehaviour
 			// with no pixels keeps MIN 999 and MAX 0.
 			wa.MAX = 0;
 			wa.MIN = 999;
-			wa.wabpallet = RoomManager._wabpallet.GetPixel(wa.WalkableAreaID,0);
+			wa.paletteColor = RoomManager._wabPalette.GetPixel(wa.WalkableAreaID,0);
 		}
 		
 		// The walkable table is built only when there is at least one WalkableArea child. It also
@@ -200,7 +200,7 @@ public class Room : MonoBehaviour
 					
 					foreach(WalkableArea wa in NewWalkAble)
 					{
-						if(pixelColor == wa.wabpallet){ 
+						if(pixelColor == wa.paletteColor){ 
 							if(wa.MIN > y )
 							{
 								wa.MIN = y;
@@ -256,8 +256,7 @@ public class Room : MonoBehaviour
 			
 			// Stored values are compared with bool.ToString(), which is "True" or "False", so
 			// saved XML must use that exact casing.
-			string saved = room.Attributes["saved"].Value;
-			if(saved == true.ToString()){
+			if(room.Attributes["saved"].Value == true.ToString()){
 				HasPlayerBeenInRoom = bool.Parse(room.Attributes["HasPlayerBeenInRoom"].Value);
 				FadeInDone = bool.Parse(room.Attributes["FadeInDone"].Value);
 				foreach( Transform t in this.transform ){
@@ -278,7 +277,7 @@ public class Room : MonoBehaviour
 							Object_o obj_o = _object.GetComponent<Object_o>();
 							XmlNode objNode = objects.SelectSingleNode(obj_o.gameObject.name);
 							if(objNode != null){
-								Dictionary<string,object> a = new Dictionary<string, object>();
+								Dictionary<string,object> attributes = new Dictionary<string, object>();
 								// Older saves may lack this attribute, so it is added from the
 								// object's current value before loadNow sees the attribute set.
 								string k = "_useWholeImageAsHotspot";
@@ -292,9 +291,9 @@ public class Room : MonoBehaviour
 								
 								foreach(XmlAttribute attr in objNode.Attributes)
 								{
-									a.Add(attr.Name,attr.Value);	
+									attributes.Add(attr.Name,attr.Value);	
 								}
-								obj_o.loadNow(a);
+								obj_o.loadNow(attributes);
 							}
 						}
 					}else if(t.name == "Regions"){
@@ -328,8 +327,7 @@ public class Room : MonoBehaviour
 		// attributes, and that the Hotspots, Objects, Regions and WalkableAreas child nodes exist.
 		room.Attributes["HasPlayerBeenInRoom"].Value = HasPlayerBeenInRoom.ToString();
 		room.Attributes["FadeInDone"].Value = FadeInDone.ToString();
-		XmlAttribute saved = room.Attributes["saved"];
-		saved.Value = true.ToString();		
+		room.Attributes["saved"].Value = true.ToString();		
 		room.Attributes["ID"].Value = Number.ToString();
 		foreach( Transform t in gameObject.transform )
 		{

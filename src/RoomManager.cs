@@ -22,10 +22,10 @@ public class RoomManager : MonoBehaviour
 
 	public static int lastRoom;
 	
-	public static Texture2D _wabpallet;
+	public static Texture2D _wabPalette;
 	
-	TextAsset VNtextAsset;
-	public string[] strCheck;
+	TextAsset roomNamesAsset;
+	public string[] roomNameTokens;
 	
 	
 	
@@ -38,18 +38,18 @@ public class RoomManager : MonoBehaviour
 	public void DirtyAwake()
     {
 		
-		_wabpallet = Resources.Load("id-pallet") as Texture2D;
+		_wabPalette = Resources.Load("id-pallet") as Texture2D;
 					
-        VNtextAsset = Resources.Load("roomNames") as TextAsset;
-        if (VNtextAsset != null)
+        roomNamesAsset = Resources.Load("roomNames") as TextAsset;
+        if (roomNamesAsset != null)
         {
             // roomNames holds space-separated pairs, "name id name id ...". An odd token count
             // makes j + 1 run past the end of the array.
-            strCheck = VNtextAsset.text.Split(' ');
+            roomNameTokens = roomNamesAsset.text.Split(' ');
         }	
-		for (int j = 0; j < strCheck.Length; j += 2)
+		for (int j = 0; j < roomNameTokens.Length; j += 2)
         {
-            _roomNames.Add(int.Parse(strCheck[j + 1]), strCheck[j]);
+            _roomNames.Add(int.Parse(roomNameTokens[j + 1]), roomNameTokens[j]);
         }
 		
 		GBV._GBV._rm = this;
@@ -134,10 +134,9 @@ public class RoomManager : MonoBehaviour
 	{
 		MainScript.instance._fToB.ForceHourGlassOff();
 		
-		List<string> l = new List<string>();
 		// Opening is queued as a script event, which later calls the private overload by name on
 		// this object.
-		ScriptManager._sm.addScriptEvent("OpenInventoryCloseUp",GBV._GBV._rm.name, l);
+		ScriptManager._sm.addScriptEvent("OpenInventoryCloseUp",GBV._GBV._rm.name, new List<string>());
 	}
 	
 	void CloseInventoryCloseUp(List<string> prams)
@@ -151,8 +150,7 @@ public class RoomManager : MonoBehaviour
 	
 	public static void CloseInventoryCloseUp()
 	{
-		List<string> l = new List<string>();
-		ScriptManager._sm.addScriptEvent("CloseInventoryCloseUp",GBV._GBV._rm.name, l);
+		ScriptManager._sm.addScriptEvent("CloseInventoryCloseUp",GBV._GBV._rm.name, new List<string>());
 	}
 	
 	public static void preLoadRoom(int roomID){
@@ -188,7 +186,6 @@ public class RoomManager : MonoBehaviour
 				// Room state is saved before the old room is destroyed.
 				IOManager.afterRoomSave();
 				DestroyImmediate(_rm._activeroom);
-				int OKcounter = 0;
 				// The loop runs backwards because RemoveAt shifts the later entries of the sorted
 				// list. Characters outside the target room are removed, except for the listed
 				// character and room combinations.
@@ -213,7 +210,6 @@ public class RoomManager : MonoBehaviour
 						DestroyImmediate(GBV._GBV.characters._characters.Values[i].gameObject);
 						GBV._GBV.characters._characters.RemoveAt(i);
 					}
-					OKcounter++;
 				}
 				lastRoom = ActiveRoom;
 				ActiveRoom = roomID;
@@ -300,7 +296,7 @@ public class RoomManager : MonoBehaviour
 	
 	public void AfterFadeIn(){
 		if(gameLoaded){
-			IOManager.loadQue();
+			IOManager.loadScriptQueue();
 			
 			if(IOManager.dialogActiveOnStart){
 				GBV._GBV._gui.activateDialog(IOManager.getDialogToStartWith());
@@ -348,15 +344,15 @@ public class RoomManager : MonoBehaviour
 	
 	public void saveNow()
 	{
-		XmlNode RoomManager = IOManager.getRoomManagerNode();
-		RoomManager.Attributes["saved"].Value = true.ToString();
+		XmlNode roomManagerNode = IOManager.getRoomManagerNode();
+		roomManagerNode.Attributes["saved"].Value = true.ToString();
 		
-		XmlAttribute nonstaticActiveRoom = RoomManager.Attributes["nonstaticActiveRoom"];
-		if(nonstaticActiveRoom == null){
-			nonstaticActiveRoom = IOManager.createAttribute("nonstaticActiveRoom");
-			RoomManager.Attributes.Append(nonstaticActiveRoom);
+		XmlAttribute activeRoomAttr = roomManagerNode.Attributes["nonstaticActiveRoom"];
+		if(activeRoomAttr == null){
+			activeRoomAttr = IOManager.createAttribute("nonstaticActiveRoom");
+			roomManagerNode.Attributes.Append(activeRoomAttr);
 		}
-		nonstaticActiveRoom.Value = ActiveRoom.ToString();
+		activeRoomAttr.Value = ActiveRoom.ToString();
 	}
 	
 	public void loadNow()

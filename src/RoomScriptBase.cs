@@ -292,7 +292,7 @@ public class RoomScriptBase : MonoBehaviour
 		source.Stop();
 		source.clip = clip;
 		source.loop = GBV._GBV.audioLoop;
-		source.volume = Audio.instance.disableAudio ? 0f : float.Parse(prams[1], inv);
+		source.volume = Audio.instance.disableMusic ? 0f : float.Parse(prams[1], inv);
 		source.Play();
 	}
 

@@ -13,5 +13,5 @@ public class WalkableArea : MonoBehaviour
 
 	public int MIN;
 	public int MAX;
-	public Color wabpallet;
+	public Color paletteColor;
 }
