@@ -2630,7 +2630,7 @@ public class Cursor : BaseObjectClass
         //handle command highlight
         if (MainMenuController.instance.isMobileDevice)
         {
-            // highlightTimer states: -1 means idle, -2 means armed by a click, and a positive value is
+            // highlightTimer: -1 means idle, -2 means armed by a click, and a positive value is
             // the remaining highlight time in seconds. Mobile arms on release and desktop on
             // press, matching the click handling.
             if (Input.GetButtonUp("Mouse0") || Input.GetButtonUp("Mouse1"))
@@ -3050,7 +3050,7 @@ public class Cursor : BaseObjectClass
 			returnInt[6] = pCharacter;
 			returnInt[7] = pAction;
 
-            //check if highlightTimer for highlight in command line is set
+            //check if the command line highlightTimer is set
             if (MainMenuController.instance.isMobileDevice)
             {
                 if (Input.GetButtonUp("Mouse0") || Input.GetButtonUp("Mouse1"))
